@@ -209,6 +209,7 @@ namespace Torvoza.Eip
         {
             string billID = txtSetPackageID.Text.Trim();
             string supplyNo = selSupply.Value;
+            string warehouseNo = selWarehouse_No.Value;
             DateTime BillDate = deDate.DateTime;
             reportControl1.GridView.PostEditor();
             reportControl1.GridView.UpdateCurrentRow();
@@ -225,6 +226,7 @@ namespace Torvoza.Eip
                     {
                         billID = ConvertService.ConvertToString(selectedData.Rows[0]["单号"]);
                         supplyNo = selectedData.Rows[0]["供应商编号"].ToString().Trim();
+                        warehouseNo = ConvertService.ConvertToString(selectedData.Rows[0]["仓库编号"]);
                         BillDate = ConvertService.ConvertToDateTime(selectedData.Rows[0]["日期"]);
                     }
 
@@ -232,9 +234,7 @@ namespace Torvoza.Eip
                     {
                         return;
                     }
-                    // This uses the form's date and warehouse even when the checked list row
-                    // supplied the bill id. CheckStock then reloads that bill's own warehouse.
-                    if (!CheckBeforePost(billID, deDate.DateTime, selWarehouse_No.Value, false))
+                    if (!CheckBeforePost(billID, BillDate, warehouseNo, false))
                     {
                         return;
                     }
@@ -312,8 +312,6 @@ namespace Torvoza.Eip
                                     newDataRow["ID"] = billID;
                                     failTable.Rows.Add(newDataRow);
 
-                                    formWaiting.SetProgressValue();
-                                    // The progress bar is advanced twice for this failure path.
                                     formWaiting.SetProgressValue();
                                     continue;
                                 }
@@ -409,7 +407,7 @@ namespace Torvoza.Eip
                 // match the list's captions.
                 DataTable dtTemp = billListController.BillListAddNewRow(this.DataSource,
                                                                   billID, BILLID,
-                                                                  new string[] { "单号", "单据日期", "审核", "仓库编号", "供应商编号" },
+                                                                  new string[] { "单号", "日期", "审核", "仓库编号", "供应商编号" },
                                                                   new object[] { billID, deDate.DateTime, chkPosted.Checked, selWarehouse_No.Value, selSupply.Value });
                 if (dtTemp != null) this.DataSource = dtTemp;
                 if (reportControl1.GridView.Columns["单号"] != null) BusinessCommon.SetGirdViewFocusRow(reportControl1.GridView, "单号", billID);
@@ -997,9 +995,7 @@ namespace Torvoza.Eip
             }
 
             _DsMain.Tables[GOODDETAILTABLE].Columns["Goods_Name"].SetOrdinal(_DsMain.Tables[GOODDETAILTABLE].Columns["Goods_No"].Ordinal + 1);     //调整列位置 GOODDETAILTABLE
-            // The child table's Goods_Name ordinal is taken from the bundle table's Goods_No
-            // position.
-            _DsMain.Tables["SetPackageChildGoods"].Columns["Goods_Name"].SetOrdinal(_DsMain.Tables[GOODDETAILTABLE].Columns["Goods_No"].Ordinal + 1);        //调整列位置 SetPackageChildGoods
+            _DsMain.Tables["SetPackageChildGoods"].Columns["Goods_Name"].SetOrdinal(_DsMain.Tables["SetPackageChildGoods"].Columns["Goods_No"].Ordinal + 1);        //调整列位置 SetPackageChildGoods
 
             _DsMain.Tables["SetPackageParentDetail"].Columns["Color"].SetOrdinal(_DsMain.Tables["SetPackageParentDetail"].Columns["ColorID"].Ordinal + 1);
             _DsMain.Tables["SetPackageChildDetail"].Columns["Color"].SetOrdinal(_DsMain.Tables["SetPackageChildDetail"].Columns["ColorID"].Ordinal + 1);
@@ -1496,7 +1492,7 @@ namespace Torvoza.Eip
                 foreach (DataRow row in rowList)
                 {
                     BusinessControlComm.BillDeteteGoodsDetail(_DsMain.Tables["SetPackageChildGoods"], _DsMain.Tables["SetPackageChildDetail"],
-                                                              "SetPackageChildGoodsID", gvChildGoods, gvChildSizeDetail, null);
+                                                              "SetPackageChildGoodsID", gvChildGoods, gvChildSizeDetail, row);
                     // Delete only marks the row, so rowList can keep being enumerated.
                     row.Delete();   //表可以继续遍历使用
                 }
@@ -2062,6 +2058,7 @@ namespace Torvoza.Eip
                 if (condition != "" && dr.Length > 0)//修复数量到不了最大值保存时提示数量不够的问题
                 {
                     DataRow drstock = dr[0];
+                    AddTable = false;
                     for (int i = 1; i <= sizeCount; i++)
                     {
                         // The stock figure is copied only for sizes the slip actually uses. Any
@@ -2073,10 +2070,8 @@ namespace Torvoza.Eip
                             // the result.
                             if (ConvertService.ConvertToInt(drstock["S" + i.ToString()]) < ConvertService.ConvertToInt(drSize["S" + i.ToString()]))
                             {
-                                // AddTable is declared outside the loop and is only reset once a
-                                // row has been added. A shortage flagged on a merged row whose
-                                // result row already exists therefore carries over to the next new
-                                // row.
+                                // AddTable is reset for each size row, so only this row's own
+                                // shortage decides whether it is added.
                                 AddTable = true;
                             }
 
