@@ -25,13 +25,13 @@ namespace Torvoza.Eip
         public DataTable FilterData { get; set; }
         public string ModuleID { get; set; }
         public string UserID { get; set; }
-        public bool EnableIXtraResizeableControlInterfaceProxy { get; set; }
 
         public SetPackageFilter()
         {
             TableLayoutPanel panel = new TableLayoutPanel();
             panel.Dock = DockStyle.Fill;
             panel.ColumnCount = 6;
+            panel.RowCount = 3;
             cboPosted.DropDownStyle = ComboBoxStyle.DropDownList;
             cboPosted.Items.AddRange(new object[] { "全部", "未审核", "已审核" });
             cboPosted.SelectedIndex = 0;
@@ -52,8 +52,9 @@ namespace Torvoza.Eip
             label.Dock = DockStyle.Fill;
             editor.Name = name;
             editor.Dock = DockStyle.Fill;
-            panel.Controls.Add(label);
-            panel.Controls.Add(editor);
+            int index = panel.Controls.Count / 2;
+            panel.Controls.Add(label, index % 3 * 2, index / 3);
+            panel.Controls.Add(editor, index % 3 * 2 + 1, index / 3);
         }
 
         /// <summary>

@@ -9,13 +9,11 @@ namespace Torvoza.Core
     /// </summary>
     public static class ExceptionHelper
     {
-        /// <summary>
-        /// 显示错误信息，detail（如异常堆栈）可为空
-        /// </summary>
+        /// <summary>显示错误信息，detail（如异常堆栈）可为空</summary>
         public static void ShowMessage(string message, string caption, string detail = null)
         {
-            string text = String.IsNullOrEmpty(detail) ? message : message + Environment.NewLine + Environment.NewLine + detail;
-            XtraMessageBox.Show(text, caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            XtraMessageBox.Show(String.IsNullOrEmpty(detail) ? message : message + Environment.NewLine + Environment.NewLine + detail,
+                                caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
     }
 }

@@ -12,43 +12,22 @@ namespace Torvoza.Core
     public class GridViewerForm : XtraForm
     {
         private readonly DataTable _Table;
-        private readonly DataGridView grid;
+        private readonly DataGridView grid = CreateGrid();
 
         public GridViewerForm(DataTable table)
         {
             _Table = table;
-            grid = CreateGrid("grid");
-            grid.Dock = DockStyle.Fill;
-
-            SimpleButton btnClose = new SimpleButton();
-            btnClose.Name = "btnClose";
-            btnClose.Text = LanguageManager.GetLanguage("Common", "Close", "关闭");
-            btnClose.DialogResult = DialogResult.Cancel;
-            btnClose.Anchor = AnchorStyles.Top | AnchorStyles.Right;
-            btnClose.Click += delegate { Close(); };
-
-            Panel bottom = new Panel();
-            bottom.Dock = DockStyle.Bottom;
-            bottom.Height = 40;
-            btnClose.SetBounds(bottom.Width - 90, 8, 80, 25);
-            bottom.Controls.Add(btnClose);
-
             Controls.Add(grid);
-            Controls.Add(bottom);
+            SimpleButton btnClose = AddButtons(this, "btnClose", LanguageManager.GetLanguage("Common", "Close", "关闭"), DialogResult.Cancel)[0];
+            btnClose.Click += delegate { Close(); };
             CancelButton = btnClose;
             ClientSize = new Size(640, 400);
-            StartPosition = FormStartPosition.CenterParent;
-            ShowInTaskbar = false;
         }
 
-        /// <summary>
-        /// 显示的字段，逗号分隔（为空时显示全部字段）
-        /// </summary>
+        /// <summary>显示的字段，逗号分隔（为空时显示全部字段）</summary>
         public string FieldListStrings { get; set; }
 
-        /// <summary>
-        /// 显示字段的标题，逗号分隔，与 FieldListStrings 对应
-        /// </summary>
+        /// <summary>显示字段的标题，逗号分隔，与 FieldListStrings 对应</summary>
         public string FieldCaptionListStrings { get; set; }
 
         protected override void OnLoad(EventArgs e)
@@ -59,19 +38,17 @@ namespace Torvoza.Core
 
         private static string[] Split(string text)
         {
-            if (String.IsNullOrEmpty(text)) return new string[0];
-            string[] items = text.Split(',');
+            string[] items = String.IsNullOrEmpty(text) ? new string[0] : text.Split(',');
             for (int i = 0; i < items.Length; i++) items[i] = items[i].Trim();
             return items;
         }
 
-        /// <summary>
-        /// 创建只读、整行选择的表格
-        /// </summary>
-        internal static DataGridView CreateGrid(string name)
+        /// <summary>只读、整行选择、填满窗体的表格（Name "grid"）</summary>
+        internal static DataGridView CreateGrid()
         {
             DataGridView grid = new DataGridView();
-            grid.Name = name;
+            grid.Name = "grid";
+            grid.Dock = DockStyle.Fill;
             grid.AutoGenerateColumns = false;
             grid.ReadOnly = true;
             grid.AllowUserToAddRows = false;
@@ -83,9 +60,33 @@ namespace Torvoza.Core
             return grid;
         }
 
-        /// <summary>
-        /// 按字段列表生成列并绑定到表的新视图（返回该视图）；fields 为空时显示表的全部字段
-        /// </summary>
+        /// <summary>在窗体底部右侧放按钮，参数为 名称、文字、DialogResult 的依次组合</summary>
+        internal static SimpleButton[] AddButtons(Form form, params object[] items)
+        {
+            Panel panel = new Panel();
+            panel.Dock = DockStyle.Bottom;
+            panel.Height = 40;
+            SimpleButton[] buttons = new SimpleButton[items.Length / 3];
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                buttons[i] = new SimpleButton();
+                buttons[i].Name = (string)items[i * 3];
+                buttons[i].Text = (string)items[i * 3 + 1];
+                buttons[i].DialogResult = (DialogResult)items[i * 3 + 2];
+                panel.Controls.Add(buttons[i]);
+            }
+            panel.Layout += delegate
+            {
+                for (int i = 0; i < buttons.Length; i++) buttons[i].SetBounds(panel.Width - 90 * (buttons.Length - i), 8, 80, 25);
+            };
+            form.Controls.Add(panel);
+            form.StartPosition = FormStartPosition.CenterParent;
+            form.ShowInTaskbar = false;
+            form.MinimizeBox = false;
+            return buttons;
+        }
+
+        /// <summary>按字段列表生成列并绑定到表的新视图（返回该视图）；fields 为空时显示全部字段</summary>
         internal static DataView BindColumns(DataGridView grid, DataTable table, string[] fields, string[] captions)
         {
             grid.Columns.Clear();
@@ -99,10 +100,8 @@ namespace Torvoza.Core
             {
                 if (!table.Columns.Contains(fields[i])) continue;
                 DataGridViewColumn column = table.Columns[fields[i]].DataType == typeof(bool)
-                    ? (DataGridViewColumn)new DataGridViewCheckBoxColumn()
-                    : new DataGridViewTextBoxColumn();
-                column.Name = fields[i];
-                column.DataPropertyName = fields[i];
+                    ? (DataGridViewColumn)new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn();
+                column.Name = column.DataPropertyName = fields[i];
                 column.HeaderText = captions != null && i < captions.Length && captions[i] != "" ? captions[i] : fields[i];
                 grid.Columns.Add(column);
             }
