@@ -79,7 +79,7 @@ namespace Torvoza.Controls
 
         private void DevGridView_CustomColumnDisplayText(object sender, CustomColumnDisplayTextEventArgs e)
         {
-            if (DisplayZeros || e.Value == null || e.Value is string || !(e.Value is IConvertible) || e.Value is bool || e.Value is DateTime) return;
+            if (DisplayZeros || e.Value == null || e.Value is DBNull || e.Value is string || !(e.Value is IConvertible) || e.Value is bool || e.Value is DateTime) return;
             if (Convert.ToDecimal(e.Value) == 0) e.DisplayText = "";
         }
     }

@@ -105,11 +105,18 @@ namespace Torvoza.Controls
             WriteBindings();
         }
 
+        /// <summary>
+        /// 编号与名称一起写回绑定的数据行
+        /// </summary>
         private void WriteBindings()
         {
+            string value = _Value;
+            string display = _Display;
             foreach (Binding binding in DataBindings)
             {
-                binding.WriteValue();
+                if (binding.BindingManagerBase == null || binding.BindingManagerBase.Count == 0) continue;
+                DataRowView rowView = binding.BindingManagerBase.Current as DataRowView;
+                if (rowView != null) rowView.Row[binding.BindingMemberInfo.BindingField] = binding.PropertyName == "Value" ? value : display;
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for DevExpress WinForms (not available here): bar manager, bars as ToolStrip/StatusStrip, bar items and popup menus.
+// Stand-in for DevExpress WinForms (not available here): bar manager, bars shown as ToolStrip/StatusStrip, bar items and popup menus.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -15,44 +15,24 @@ namespace DevExpress.XtraBars
 
     public class BarManager : Component, ISupportInitialize
     {
-        private readonly BarCollection bars;
         private Control form;
 
-        public BarManager()
-        {
-            bars = new BarCollection(this);
-        }
+        public BarManager() => Bars = new BarCollection(this);
 
-        public BarManager(IContainer container) : this()
-        {
-            container.Add(this);
-        }
+        public BarManager(IContainer container) : this() => container.Add(this);
 
-        public Collection<Bar> Bars
-        {
-            get { return bars; }
-        }
-
+        public Collection<Bar> Bars { get; }
         public object Images { get; set; }
 
         public Control Form
         {
-            get { return form; }
+            get => form;
             set
             {
-                if (form != null)
-                {
-                    form.ControlAdded -= OnFormControlAdded;
-                }
+                if (form != null) form.ControlAdded -= OnFormControlAdded;
                 form = value;
-                if (form != null)
-                {
-                    form.ControlAdded += OnFormControlAdded;
-                }
-                foreach (Bar bar in bars)
-                {
-                    bar.Rebuild();
-                }
+                if (form != null) form.ControlAdded += OnFormControlAdded;
+                foreach (Bar bar in Bars) bar.Rebuild();
             }
         }
 
@@ -72,12 +52,10 @@ namespace DevExpress.XtraBars
 
         private void OnFormControlAdded(object sender, ControlEventArgs e)
         {
-            foreach (Bar bar in bars)
+            // Strips are docked before the other controls, so they stay at the form's edges.
+            foreach (Bar bar in Bars)
             {
-                if (bar.StripOrNull != null && bar.StripOrNull != e.Control && bar.StripOrNull.Parent == form)
-                {
-                    bar.StripOrNull.SendToBack();
-                }
+                if (bar.StripOrNull != null && bar.StripOrNull != e.Control && bar.StripOrNull.Parent == form) bar.StripOrNull.SendToBack();
             }
         }
 
@@ -85,17 +63,11 @@ namespace DevExpress.XtraBars
         {
             private readonly BarManager owner;
 
-            public BarCollection(BarManager owner)
-            {
-                this.owner = owner;
-            }
+            public BarCollection(BarManager owner) => this.owner = owner;
 
             protected override void InsertItem(int index, Bar item)
             {
-                if (Contains(item))
-                {
-                    return;
-                }
+                if (Contains(item)) return;
                 base.InsertItem(index, item);
                 item.SetManager(owner);
             }
@@ -112,22 +84,9 @@ namespace DevExpress.XtraBars
             Bar = bar;
         }
 
-        public BarItem Item { get; private set; }
-
-        public bool BeginGroup
-        {
-            get { return beginGroup; }
-            set
-            {
-                beginGroup = value;
-                if (Bar != null)
-                {
-                    Bar.Rebuild();
-                }
-            }
-        }
-
-        internal Bar Bar { get; private set; }
+        public BarItem Item { get; }
+        public bool BeginGroup { get => beginGroup; set { beginGroup = value; Bar?.Rebuild(); } }
+        internal Bar Bar { get; }
         internal BarManager Manager { get; set; }
         internal ToolStripItem ToolItem { get; set; }
     }
@@ -142,7 +101,6 @@ namespace DevExpress.XtraBars
 
     public class Bar
     {
-        private readonly LinksCollection itemLinks = new LinksCollection();
         private BarDockStyle dockStyle = BarDockStyle.Top;
         private BarManager manager;
         private ToolStrip strip;
@@ -150,64 +108,31 @@ namespace DevExpress.XtraBars
 
         public Bar(BarManager manager, string name)
         {
-            BarName = name;
-            text = name;
+            BarName = text = name;
             Manager = manager;
         }
 
         public string BarName { get; set; }
-
-        public string Text
-        {
-            get { return text; }
-            set { text = value; Rebuild(); }
-        }
-
-        public BarDockStyle DockStyle
-        {
-            get { return dockStyle; }
-            set { dockStyle = value; Rebuild(); }
-        }
+        public string Text { get => text; set { text = value; Rebuild(); } }
+        public BarDockStyle DockStyle { get => dockStyle; set { dockStyle = value; Rebuild(); } }
+        public LinksCollection ItemLinks { get; } = new LinksCollection();
+        public ToolStrip Strip => strip ?? Rebuild();
+        internal ToolStrip StripOrNull => strip;
 
         public BarManager Manager
         {
-            get { return manager; }
+            get => manager;
             set
             {
-                if (value != null)
-                {
-                    value.Bars.Add(this);
-                }
+                value?.Bars.Add(this);
                 SetManager(value);
             }
-        }
-
-        public LinksCollection ItemLinks
-        {
-            get { return itemLinks; }
-        }
-
-        public ToolStrip Strip
-        {
-            get
-            {
-                if (strip == null)
-                {
-                    Rebuild();
-                }
-                return strip;
-            }
-        }
-
-        internal ToolStrip StripOrNull
-        {
-            get { return strip; }
         }
 
         public void AddItem(BarItem item)
         {
             BarItemLink link = new BarItemLink(item, this);
-            itemLinks.Add(link);
+            ItemLinks.Add(link);
             item.Links.Add(link);
             Rebuild();
         }
@@ -218,39 +143,31 @@ namespace DevExpress.XtraBars
             Rebuild();
         }
 
-        internal void Rebuild()
+        internal ToolStrip Rebuild()
         {
             bool bottom = dockStyle == BarDockStyle.Bottom;
             if (strip == null || (strip is StatusStrip) != bottom)
             {
-                ToolStrip old = strip;
+                strip?.Dispose();
                 strip = bottom ? new StatusStrip() : new ToolStrip();
                 strip.Dock = bottom ? System.Windows.Forms.DockStyle.Bottom : System.Windows.Forms.DockStyle.Top;
-                if (old != null)
-                {
-                    if (old.Parent != null)
-                    {
-                        old.Parent.Controls.Remove(old);
-                    }
-                    old.Dispose();
-                }
             }
             strip.Name = BarName;
             strip.Text = text;
             strip.Items.Clear();
-            BarItem.BuildItems(strip.Items, itemLinks, manager, bottom ? 1 : 0);
-            Control form = manager == null ? null : manager.Form;
+            BarItem.BuildItems(strip.Items, ItemLinks, manager, bottom ? 1 : 0);
+            Control form = manager?.Form;
             if (form != null && strip.Parent != form)
             {
                 form.Controls.Add(strip);
                 strip.SendToBack();
             }
+            return strip;
         }
     }
 
     public class BarItem : Component
     {
-        private readonly BarItemLinkCollection links = new BarItemLinkCollection();
         private string caption = "";
         private int imageIndex = -1;
         private Image glyph;
@@ -259,103 +176,50 @@ namespace DevExpress.XtraBars
 
         public event ItemClickEventHandler ItemClick;
 
-        public string Caption
-        {
-            get { return caption; }
-            set { caption = value ?? ""; Refresh(); }
-        }
-
-        public int ImageIndex
-        {
-            get { return imageIndex; }
-            set { imageIndex = value; Refresh(); }
-        }
-
-        public Image Glyph
-        {
-            get { return glyph; }
-            set { glyph = value; Refresh(); }
-        }
-
-        public BarItemVisibility Visibility
-        {
-            get { return visibility; }
-            set { visibility = value; Refresh(); }
-        }
-
-        public bool Enabled
-        {
-            get { return enabled; }
-            set { enabled = value; Refresh(); }
-        }
-
+        public string Caption { get => caption; set { caption = value ?? ""; Refresh(); } }
+        public int ImageIndex { get => imageIndex; set { imageIndex = value; Refresh(); } }
+        public Image Glyph { get => glyph; set { glyph = value; Refresh(); } }
+        public BarItemVisibility Visibility { get => visibility; set { visibility = value; Refresh(); } }
+        public bool Enabled { get => enabled; set { enabled = value; Refresh(); } }
         public int Id { get; set; }
         public string Name { get; set; }
         public object Tag { get; set; }
         public BorderStyles Border { get; set; }
-
-        public BarItemLinkCollection Links
-        {
-            get { return links; }
-        }
+        public BarItemLinkCollection Links { get; } = new BarItemLinkCollection();
 
         public void PerformClick()
         {
-            if (enabled)
-            {
-                OnItemClick(links.Count > 0 ? links[0] : null);
-            }
+            if (enabled) OnItemClick(Links.Count > 0 ? Links[0] : null);
         }
 
-        internal void OnItemClick(BarItemLink link)
-        {
-            if (ItemClick != null)
-            {
-                ItemClick(this, new ItemClickEventArgs(this, link));
-            }
-        }
+        internal void OnItemClick(BarItemLink link) => ItemClick?.Invoke(this, new ItemClickEventArgs(this, link));
 
-        internal virtual ToolStripItem CreateToolItem(int kind)
-        {
-            return kind == 2 ? new ToolStripMenuItem() : (ToolStripItem)new ToolStripButton();
-        }
+        // kind: 0 toolbar, 1 status bar, 2 menu.
+        internal virtual ToolStripItem CreateToolItem(int kind) => kind == 2 ? new ToolStripMenuItem() : (ToolStripItem)new ToolStripButton();
 
         internal static void BuildItems(ToolStripItemCollection items, IList<BarItemLink> links, BarManager manager, int kind)
         {
             for (int i = 0; i < links.Count; i++)
             {
                 BarItemLink link = links[i];
-                if (link.BeginGroup && i > 0)
-                {
-                    items.Add(new ToolStripSeparator());
-                }
-                ToolStripItem ti = link.Item.CreateToolItem(kind);
-                ti.Click += delegate { if (link.Item.enabled) link.Item.OnItemClick(link); };
-                link.ToolItem = ti;
+                if (link.BeginGroup && i > 0) items.Add(new ToolStripSeparator());
+                link.ToolItem = link.Item.CreateToolItem(kind);
+                link.ToolItem.Click += (s, e) => { if (link.Item.enabled) link.Item.OnItemClick(link); };
                 link.Manager = manager;
                 link.Item.Apply(link);
-                items.Add(ti);
+                items.Add(link.ToolItem);
             }
         }
 
-        private void Refresh()
-        {
-            foreach (BarItemLink link in links)
-            {
-                Apply(link);
-            }
-        }
+        private void Refresh() => Links.ForEach(Apply);
 
         private void Apply(BarItemLink link)
         {
             ToolStripItem ti = link.ToolItem;
-            if (ti == null)
-            {
-                return;
-            }
+            if (ti == null) return;
             ti.Name = Name;
             ti.Text = caption;
-            ti.Image = glyph ?? (link.Manager == null ? null : link.Manager.GetImage(imageIndex));
+            ti.Image = glyph ?? link.Manager?.GetImage(imageIndex);
             ti.Enabled = enabled;
             ti.Available = visibility != BarItemVisibility.Never;
         }
@@ -367,10 +231,7 @@ namespace DevExpress.XtraBars
 
     public class BarStaticItem : BarItem
     {
-        internal override ToolStripItem CreateToolItem(int kind)
-        {
-            return kind == 1 ? new ToolStripStatusLabel() : kind == 2 ? new ToolStripMenuItem() : (ToolStripItem)new ToolStripLabel();
-        }
+        internal override ToolStripItem CreateToolItem(int kind) => kind == 1 ? new ToolStripStatusLabel() : kind == 2 ? new ToolStripMenuItem() : (ToolStripItem)new ToolStripLabel();
     }
 
     public class ItemClickEventArgs : EventArgs
@@ -381,43 +242,32 @@ namespace DevExpress.XtraBars
             Link = link;
         }
 
-        public BarItem Item { get; private set; }
-        public BarItemLink Link { get; private set; }
+        public BarItem Item { get; }
+        public BarItemLink Link { get; }
     }
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
 
     public class PopupMenu : Component, ISupportInitialize
     {
-        private readonly BarItemLinkCollection itemLinks = new BarItemLinkCollection();
         private ContextMenuStrip menu;
 
         public BarManager Manager { get; set; }
-
-        public BarItemLinkCollection ItemLinks
-        {
-            get { return itemLinks; }
-        }
+        public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
 
         public void AddItem(BarItem item)
         {
             BarItemLink link = new BarItemLink(item, null);
-            itemLinks.Add(link);
+            ItemLinks.Add(link);
             item.Links.Add(link);
         }
 
         public void ShowPopup(Point screenPoint)
         {
-            if (menu != null)
-            {
-                foreach (BarItemLink link in itemLinks)
-                {
-                    link.ToolItem = null;
-                }
-                menu.Dispose();
-            }
+            ItemLinks.ForEach(l => l.ToolItem = null);
+            menu?.Dispose();
             menu = new ContextMenuStrip();
-            BarItem.BuildItems(menu.Items, itemLinks, Manager, 2);
+            BarItem.BuildItems(menu.Items, ItemLinks, Manager, 2);
             menu.Show(screenPoint);
         }
 

@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Controls;
@@ -19,23 +20,20 @@ namespace DevExpress.XtraEditors.Controls
     public class EditorButton
     {
         private string caption = "";
-        private bool enabled = true;
-        private bool visible = true;
+        private bool enabled = true, visible = true;
 
         internal event EventHandler Changed;
 
-        public EditorButton() : this(ButtonPredefines.Ellipsis)
+        public EditorButton()
         {
         }
 
-        public EditorButton(ButtonPredefines kind)
+        public EditorButton(ButtonPredefines kind) => Kind = kind;
+
+        public EditorButton(ButtonPredefines kind, string caption, int width, bool enabled, bool visible, bool isLeft, ImageLocation imageLocation, Image image,
+            KeyShortcut shortcut, AppearanceObject appearance, string toolTip, object tag, SuperToolTip superTip, bool enableImageTransparency)
         {
             Kind = kind;
-            Width = -1;
-        }
-
-        public EditorButton(ButtonPredefines kind, string caption, int width, bool enabled, bool visible, bool isLeft, ImageLocation imageLocation, Image image, KeyShortcut shortcut, AppearanceObject appearance, string toolTip, object tag, SuperToolTip superTip, bool enableImageTransparency) : this(kind)
-        {
             this.caption = caption ?? "";
             Width = width;
             this.enabled = enabled;
@@ -46,38 +44,15 @@ namespace DevExpress.XtraEditors.Controls
             Tag = tag;
         }
 
-        public ButtonPredefines Kind { get; set; }
+        public ButtonPredefines Kind { get; set; } = ButtonPredefines.Ellipsis;
         public KeyShortcut Shortcut { get; set; }
         public object Tag { get; set; }
-        public int Width { get; set; }
+        public int Width { get; set; } = -1;
         public Image Image { get; set; }
         public string ToolTip { get; set; }
-
-        public string Caption
-        {
-            get { return caption; }
-            set { caption = value ?? ""; OnChanged(); }
-        }
-
-        public bool Enabled
-        {
-            get { return enabled; }
-            set { enabled = value; OnChanged(); }
-        }
-
-        public bool Visible
-        {
-            get { return visible; }
-            set { visible = value; OnChanged(); }
-        }
-
-        private void OnChanged()
-        {
-            if (Changed != null)
-            {
-                Changed(this, EventArgs.Empty);
-            }
-        }
+        public string Caption { get => caption; set { caption = value ?? ""; Changed?.Invoke(this, EventArgs.Empty); } }
+        public bool Enabled { get => enabled; set { enabled = value; Changed?.Invoke(this, EventArgs.Empty); } }
+        public bool Visible { get => visible; set { visible = value; Changed?.Invoke(this, EventArgs.Empty); } }
     }
 
     public class EditorButtonCollection : Collection<EditorButton>
@@ -86,71 +61,45 @@ namespace DevExpress.XtraEditors.Controls
 
         public void AddRange(EditorButton[] buttons)
         {
-            foreach (EditorButton b in buttons)
-            {
-                Add(b);
-            }
+            foreach (EditorButton b in buttons) Add(b);
         }
 
         protected override void InsertItem(int index, EditorButton item)
         {
             base.InsertItem(index, item);
-            item.Changed += OnChanged;
-            OnChanged(this, EventArgs.Empty);
-        }
-
-        protected override void SetItem(int index, EditorButton item)
-        {
-            base.SetItem(index, item);
-            item.Changed += OnChanged;
-            OnChanged(this, EventArgs.Empty);
+            item.Changed += (s, e) => Changed?.Invoke(this, e);
+            Changed?.Invoke(this, EventArgs.Empty);
         }
 
         protected override void RemoveItem(int index)
         {
             base.RemoveItem(index);
-            OnChanged(this, EventArgs.Empty);
+            Changed?.Invoke(this, EventArgs.Empty);
         }
 
         protected override void ClearItems()
         {
             base.ClearItems();
-            OnChanged(this, EventArgs.Empty);
-        }
-
-        private void OnChanged(object sender, EventArgs e)
-        {
-            if (Changed != null)
-            {
-                Changed(this, e);
-            }
+            Changed?.Invoke(this, EventArgs.Empty);
         }
     }
 
     public class ButtonPressedEventArgs : EventArgs
     {
-        public ButtonPressedEventArgs(EditorButton button)
-        {
-            Button = button;
-        }
+        public ButtonPressedEventArgs(EditorButton button) => Button = button;
 
-        public EditorButton Button { get; private set; }
+        public EditorButton Button { get; }
     }
 
     public delegate void ButtonPressedEventHandler(object sender, ButtonPressedEventArgs e);
 
     public class BaseContainerValidateEditorEventArgs : EventArgs
     {
-        public BaseContainerValidateEditorEventArgs(object value)
-        {
-            Value = value;
-            Valid = true;
-            ErrorText = "";
-        }
+        public BaseContainerValidateEditorEventArgs(object value) => Value = value;
 
         public object Value { get; set; }
-        public bool Valid { get; set; }
-        public string ErrorText { get; set; }
+        public bool Valid { get; set; } = true;
+        public string ErrorText { get; set; } = "";
     }
 
     public delegate void BaseContainerValidateEditorEventHandler(object sender, BaseContainerValidateEditorEventArgs e);
@@ -164,11 +113,7 @@ namespace DevExpress.XtraEditors.Repository
 
         internal event EventHandler PropertiesChanged;
 
-        public bool ReadOnly
-        {
-            get { return readOnly; }
-            set { readOnly = value; OnPropertiesChanged(); }
-        }
+        public bool ReadOnly { get => readOnly; set { readOnly = value; OnPropertiesChanged(); } }
 
         public void BeginInit()
         {
@@ -178,13 +123,7 @@ namespace DevExpress.XtraEditors.Repository
         {
         }
 
-        internal void OnPropertiesChanged()
-        {
-            if (PropertiesChanged != null)
-            {
-                PropertiesChanged(this, EventArgs.Empty);
-            }
-        }
+        internal void OnPropertiesChanged() => PropertiesChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public class RepositoryItemTextEdit : RepositoryItem
@@ -193,45 +132,23 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit
     {
-        private readonly EditorButtonCollection buttons = new EditorButtonCollection();
+        public RepositoryItemButtonEdit() => Buttons.Changed += (s, e) => OnPropertiesChanged();
 
-        public RepositoryItemButtonEdit()
-        {
-            buttons.Changed += delegate { OnPropertiesChanged(); };
-        }
-
-        public EditorButtonCollection Buttons
-        {
-            get { return buttons; }
-        }
+        public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
     }
 
     public class RepositoryItemDateEdit : RepositoryItemButtonEdit
     {
         private RepositoryItemDateEdit calendarTimeProperties;
 
-        public RepositoryItemDateEdit CalendarTimeProperties
-        {
-            get
-            {
-                if (calendarTimeProperties == null)
-                {
-                    calendarTimeProperties = new RepositoryItemDateEdit();
-                }
-                return calendarTimeProperties;
-            }
-        }
+        public RepositoryItemDateEdit CalendarTimeProperties => calendarTimeProperties ?? (calendarTimeProperties = new RepositoryItemDateEdit());
     }
 
     public class RepositoryItemCheckEdit : RepositoryItem
     {
         private string caption = "";
 
-        public string Caption
-        {
-            get { return caption; }
-            set { caption = value ?? ""; OnPropertiesChanged(); }
-        }
+        public string Caption { get => caption; set { caption = value ?? ""; OnPropertiesChanged(); } }
     }
 
     public class RepositoryItemMemoEdit : RepositoryItemTextEdit
@@ -275,25 +192,21 @@ namespace DevExpress.XtraEditors
 
     public class BaseEdit : Control
     {
-        private readonly RepositoryItem properties;
         private object editValue;
+        private bool hooked;
         internal Control Inner;
         internal int Updating;
-        private bool hooked;
 
         public event EventHandler EditValueChanged;
 
         public BaseEdit()
         {
-            properties = CreateProperties();
-            properties.PropertiesChanged += delegate { if (Inner != null) OnPropertiesChanged(); };
+            Properties = CreateProperties();
+            Properties.PropertiesChanged += (s, e) => { if (Inner != null) OnPropertiesChanged(); };
             Size = new Size(100, 20);
         }
 
-        public RepositoryItem Properties
-        {
-            get { return properties; }
-        }
+        public RepositoryItem Properties { get; }
 
         [DefaultValue(false)]
         public bool EnterMoveNextControl { get; set; }
@@ -301,14 +214,13 @@ namespace DevExpress.XtraEditors
         [DefaultValue(false)]
         public bool AutoSizeInLayoutControl { get; set; }
 
-        public new bool Focused
-        {
-            get { return ContainsFocus; }
-        }
+        public new bool Focused => ContainsFocus;
+
+        public override string Text { get => Inner == null ? base.Text : Inner.Text; set { if (Inner == null) base.Text = value; else Inner.Text = value; } }
 
         public virtual object EditValue
         {
-            get { return editValue; }
+            get => editValue;
             set
             {
                 value = NormalizeValue(value);
@@ -326,38 +238,13 @@ namespace DevExpress.XtraEditors
                         Updating--;
                     }
                 }
-                if (!same)
-                {
-                    OnEditValueChanged(EventArgs.Empty);
-                }
+                if (!same) OnEditValueChanged(EventArgs.Empty);
             }
         }
 
-        public override string Text
-        {
-            get { return Inner == null ? base.Text : Inner.Text; }
-            set
-            {
-                if (Inner == null)
-                {
-                    base.Text = value;
-                }
-                else
-                {
-                    Inner.Text = value;
-                }
-            }
-        }
+        internal virtual RepositoryItem CreateProperties() => new RepositoryItem();
 
-        internal virtual RepositoryItem CreateProperties()
-        {
-            return new RepositoryItem();
-        }
-
-        internal virtual object NormalizeValue(object value)
-        {
-            return value;
-        }
+        internal virtual object NormalizeValue(object value) => value;
 
         internal virtual void UpdateInner()
         {
@@ -367,10 +254,7 @@ namespace DevExpress.XtraEditors
         {
         }
 
-        internal static bool IsEmpty(object v)
-        {
-            return v == null || v is DBNull || (v is string && ((string)v).Length == 0);
-        }
+        internal static bool IsEmpty(object v) => v == null || v is DBNull || (v is string && ((string)v).Length == 0);
 
         internal void SetUserValue(object value)
         {
@@ -389,22 +273,31 @@ namespace DevExpress.XtraEditors
         {
             Inner = inner;
             inner.Dock = DockStyle.Fill;
-            inner.KeyDown += delegate(object s, KeyEventArgs e) { OnKeyDown(e); };
-            inner.KeyPress += delegate(object s, KeyPressEventArgs e) { OnKeyPress(e); };
-            inner.KeyUp += delegate(object s, KeyEventArgs e) { OnKeyUp(e); };
-            inner.DoubleClick += delegate(object s, EventArgs e) { OnDoubleClick(e); };
-            inner.TextChanged += delegate(object s, EventArgs e) { OnTextChanged(e); };
+            inner.KeyDown += (s, e) => OnKeyDown(e);
+            inner.KeyPress += (s, e) => OnKeyPress(e);
+            inner.KeyUp += (s, e) => OnKeyUp(e);
+            inner.DoubleClick += (s, e) => OnDoubleClick(e);
+            inner.TextChanged += (s, e) => OnTextChanged(e);
             Controls.Add(inner);
             OnPropertiesChanged();
         }
 
         protected virtual void OnEditValueChanged(EventArgs e)
         {
-            if (EditValueChanged != null)
+            EditValueChanged?.Invoke(this, e);
+            foreach (Binding b in DataBindings)
             {
-                EditValueChanged(this, e);
+                PropertyDescriptor pd = BoundProperty(b);
+                object cur = pd == null ? null : pd.GetValue(b.BindingManagerBase.Current);
+                if (pd == null || pd.IsReadOnly || (IsEmpty(cur) && IsEmpty(editValue)) || Equals(cur, editValue)) continue;
+                try
+                {
+                    pd.SetValue(b.BindingManagerBase.Current, ToType(editValue, pd.PropertyType));
+                }
+                catch (Exception)
+                {
+                }
             }
-            PushToBindings();
         }
 
         protected override void OnBindingContextChanged(EventArgs e)
@@ -415,20 +308,14 @@ namespace DevExpress.XtraEditors
 
         private void HookBindings()
         {
-            if (!hooked)
-            {
-                hooked = true;
-                DataBindings.CollectionChanged += delegate { HookBindings(); };
-            }
+            if (!hooked) DataBindings.CollectionChanged += (s, e) => HookBindings();
+            hooked = true;
             foreach (Binding b in DataBindings)
             {
-                CurrencyManager m = b.BindingManagerBase as CurrencyManager;
-                IBindingList list = m == null ? null : m.List as IBindingList;
-                if (b.PropertyName == "EditValue" && list != null)
-                {
-                    list.ListChanged -= OnBoundListChanged;
-                    list.ListChanged += OnBoundListChanged;
-                }
+                IBindingList list = (b.BindingManagerBase as CurrencyManager)?.List as IBindingList;
+                if (b.PropertyName != "EditValue" || list == null) continue;
+                list.ListChanged -= OnBoundListChanged;
+                list.ListChanged += OnBoundListChanged;
             }
         }
 
@@ -436,115 +323,45 @@ namespace DevExpress.XtraEditors
         {
             foreach (Binding b in DataBindings)
             {
-                BindingManagerBase m = b.BindingManagerBase;
-                if (b.PropertyName != "EditValue" || m == null || m.Position < 0 || m.Position >= m.Count)
-                {
-                    continue;
-                }
-                PropertyDescriptor pd = m.GetItemProperties().Find(b.BindingMemberInfo.BindingField, true);
-                object v = pd == null ? null : pd.GetValue(m.Current);
-                if (pd != null && !(IsEmpty(v) && IsEmpty(editValue)) && !Equals(v, editValue))
-                {
-                    EditValue = v;
-                }
+                PropertyDescriptor pd = BoundProperty(b);
+                object v = pd == null ? null : pd.GetValue(b.BindingManagerBase.Current);
+                if (pd != null && !(IsEmpty(v) && IsEmpty(editValue)) && !Equals(v, editValue)) EditValue = v;
             }
         }
 
-        private void PushToBindings()
+        private static PropertyDescriptor BoundProperty(Binding b)
         {
-            foreach (Binding b in DataBindings)
-            {
-                BindingManagerBase m = b.BindingManagerBase;
-                if (b.PropertyName != "EditValue" || m == null || m.Count == 0 || m.Position < 0)
-                {
-                    continue;
-                }
-                try
-                {
-                    object item = m.Current;
-                    PropertyDescriptor pd = m.GetItemProperties().Find(b.BindingMemberInfo.BindingField, true);
-                    if (pd == null || pd.IsReadOnly)
-                    {
-                        continue;
-                    }
-                    object cur = pd.GetValue(item);
-                    if ((IsEmpty(cur) && IsEmpty(editValue)) || Equals(cur, editValue))
-                    {
-                        continue;
-                    }
-                    pd.SetValue(item, ToType(editValue, pd.PropertyType));
-                }
-                catch (Exception)
-                {
-                }
-            }
+            BindingManagerBase m = b.BindingManagerBase;
+            if (b.PropertyName != "EditValue" || m == null || m.Position < 0 || m.Position >= m.Count) return null;
+            return m.GetItemProperties().Find(b.BindingMemberInfo.BindingField, true);
         }
 
         internal static object ToType(object v, Type t)
         {
             t = Nullable.GetUnderlyingType(t) ?? t;
-            if (v == null || v is DBNull)
-            {
-                return DBNull.Value;
-            }
-            if (t.IsInstanceOfType(v) || t == typeof(object))
-            {
-                return v;
-            }
-            if (t == typeof(string))
-            {
-                return Convert.ToString(v, CultureInfo.CurrentCulture);
-            }
-            string s = v as string;
-            if (s != null)
-            {
-                s = s.Trim();
-                if (s.Length == 0)
-                {
-                    return DBNull.Value;
-                }
-                if (t == typeof(bool) && (s == "0" || s == "1"))
-                {
-                    return s == "1";
-                }
-                if (t.IsPrimitive || t == typeof(decimal))
-                {
-                    v = decimal.Parse(s, NumberStyles.Any, CultureInfo.CurrentCulture);
-                }
-            }
+            if (v == null || v is DBNull) return DBNull.Value;
+            if (t.IsInstanceOfType(v) || t == typeof(object)) return v;
+            if (t == typeof(string)) return Convert.ToString(v, CultureInfo.CurrentCulture);
+            string s = (v as string)?.Trim();
+            if (s == "") return DBNull.Value;
+            if (t == typeof(bool) && (s == "0" || s == "1")) return s == "1";
+            if (s != null && (t.IsPrimitive || t == typeof(decimal))) v = decimal.Parse(s, NumberStyles.Any, CultureInfo.CurrentCulture);
             return Convert.ChangeType(v, t, CultureInfo.CurrentCulture);
         }
 
         protected override void OnGotFocus(EventArgs e)
         {
             base.OnGotFocus(e);
-            if (Inner != null && Inner.CanFocus)
-            {
-                Inner.Focus();
-            }
+            if (Inner != null && Inner.CanFocus) Inner.Focus();
         }
 
-        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
-        {
-            if (ProcessEditorKey(keyData))
-            {
-                return true;
-            }
-            return base.ProcessCmdKey(ref msg, keyData);
-        }
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData) => ProcessEditorKey(keyData) || base.ProcessCmdKey(ref msg, keyData);
 
         internal virtual bool ProcessEditorKey(Keys keyData)
         {
-            if (keyData == Keys.Enter && EnterMoveNextControl)
-            {
-                Control root = FindForm() ?? (Control)Parent;
-                if (root != null)
-                {
-                    root.SelectNextControl(Inner ?? this, true, true, true, true);
-                }
-                return true;
-            }
-            return false;
+            if (keyData != Keys.Enter || !EnterMoveNextControl) return false;
+            (FindForm() ?? Parent)?.SelectNextControl(Inner ?? this, true, true, true, true);
+            return true;
         }
     }
 
@@ -554,30 +371,18 @@ namespace DevExpress.XtraEditors
 
         public TextEdit()
         {
-            Box.TextChanged += delegate { if (Updating == 0) OnBoxTextChanged(); };
-            Box.Leave += delegate { OnBoxLeave(); };
+            Box.TextChanged += (s, e) => { if (Updating == 0) OnBoxTextChanged(); };
+            Box.Leave += (s, e) => OnBoxLeave();
             HookInner(Box);
         }
 
-        public new RepositoryItemTextEdit Properties
-        {
-            get { return (RepositoryItemTextEdit)base.Properties; }
-        }
+        public new RepositoryItemTextEdit Properties => (RepositoryItemTextEdit)base.Properties;
 
-        internal override RepositoryItem CreateProperties()
-        {
-            return new RepositoryItemTextEdit();
-        }
+        internal override RepositoryItem CreateProperties() => new RepositoryItemTextEdit();
 
-        internal virtual string FormatValue(object value)
-        {
-            return FormatInfo.Format(value, null);
-        }
+        internal virtual string FormatValue(object value) => FormatInfo.Format(value, null);
 
-        internal virtual void OnBoxTextChanged()
-        {
-            SetUserValue(Box.Text);
-        }
+        internal virtual void OnBoxTextChanged() => SetUserValue(Box.Text);
 
         internal virtual void OnBoxLeave()
         {
@@ -586,36 +391,23 @@ namespace DevExpress.XtraEditors
         internal override void UpdateInner()
         {
             string text = FormatValue(EditValue);
-            if (Box.Text != text)
-            {
-                Box.Text = text;
-            }
+            if (Box.Text != text) Box.Text = text;
         }
 
-        internal override void OnPropertiesChanged()
-        {
-            Box.ReadOnly = Properties.ReadOnly;
-        }
+        internal override void OnPropertiesChanged() => Box.ReadOnly = Properties.ReadOnly;
     }
 
     public class MemoEdit : TextEdit
     {
         public MemoEdit()
         {
-            Box.Multiline = true;
-            Box.AcceptsReturn = true;
+            Box.Multiline = Box.AcceptsReturn = true;
             Box.ScrollBars = ScrollBars.Vertical;
         }
 
-        public new RepositoryItemMemoEdit Properties
-        {
-            get { return (RepositoryItemMemoEdit)base.Properties; }
-        }
+        public new RepositoryItemMemoEdit Properties => (RepositoryItemMemoEdit)base.Properties;
 
-        internal override RepositoryItem CreateProperties()
-        {
-            return new RepositoryItemMemoEdit();
-        }
+        internal override RepositoryItem CreateProperties() => new RepositoryItemMemoEdit();
     }
 
     public class ButtonEdit : TextEdit
@@ -624,65 +416,38 @@ namespace DevExpress.XtraEditors
 
         public event ButtonPressedEventHandler ButtonClick;
 
-        public new RepositoryItemButtonEdit Properties
-        {
-            get { return (RepositoryItemButtonEdit)base.Properties; }
-        }
+        public new RepositoryItemButtonEdit Properties => (RepositoryItemButtonEdit)base.Properties;
 
-        internal override RepositoryItem CreateProperties()
-        {
-            return new RepositoryItemButtonEdit();
-        }
+        internal override RepositoryItem CreateProperties() => new RepositoryItemButtonEdit();
 
         internal override void OnPropertiesChanged()
         {
             base.OnPropertiesChanged();
-            foreach (Button b in buttons)
-            {
-                Controls.Remove(b);
-                b.Dispose();
-            }
+            buttons.ForEach(b => b.Dispose());
             buttons.Clear();
             foreach (EditorButton eb in Properties.Buttons)
             {
-                EditorButton current = eb;
-                Button b = new Button();
-                b.Name = "EditorButton" + buttons.Count;
-                b.Tag = eb;
-                b.TabStop = false;
-                b.Dock = DockStyle.Right;
-                b.Width = eb.Width > 0 ? eb.Width : 20;
-                b.Padding = Padding.Empty;
+                Button b = new Button { Name = "EditorButton" + buttons.Count, Tag = eb, TabStop = false, Dock = DockStyle.Right, Padding = Padding.Empty };
                 b.Font = new Font(Font.FontFamily, 7f);
+                b.Width = eb.Width > 0 ? eb.Width : 20;
                 b.Visible = eb.Visible;
                 b.Enabled = eb.Enabled;
                 b.Image = eb.Image;
                 b.Text = eb.Image != null ? "" : eb.Caption.Length > 0 ? eb.Caption : eb.Kind == ButtonPredefines.Combo ? "▼" : eb.Kind == ButtonPredefines.Ellipsis ? "..." : eb.Kind.ToString().Substring(0, 1);
-                b.Click += delegate { OnClickButton(current); };
+                b.Click += (s, e) => OnClickButton((EditorButton)((Button)s).Tag);
                 Controls.Add(b);
                 buttons.Add(b);
             }
         }
 
-        protected virtual void OnClickButton(EditorButton b)
-        {
-            if (ButtonClick != null)
-            {
-                ButtonClick(this, new ButtonPressedEventArgs(b));
-            }
-        }
+        protected virtual void OnClickButton(EditorButton b) => ButtonClick?.Invoke(this, new ButtonPressedEventArgs(b));
 
         internal override bool ProcessEditorKey(Keys keyData)
         {
-            foreach (EditorButton eb in Properties.Buttons)
-            {
-                if (eb.Shortcut != null && eb.Shortcut.Key == keyData && eb.Enabled && eb.Visible)
-                {
-                    OnClickButton(eb);
-                    return true;
-                }
-            }
-            return base.ProcessEditorKey(keyData);
+            EditorButton eb = Properties.Buttons.FirstOrDefault(b => b.Shortcut != null && b.Shortcut.Key == keyData && b.Enabled && b.Visible);
+            if (eb == null) return base.ProcessEditorKey(keyData);
+            OnClickButton(eb);
+            return true;
         }
     }
 
@@ -690,94 +455,56 @@ namespace DevExpress.XtraEditors
     {
         private static readonly string[] Formats = { "yyyy-MM-dd", "yyyy-M-d", "yyyyMMdd", "yyyy/M/d", "yyyy-MM-dd HH:mm:ss", "yyyy-M-d H:m:s" };
 
-        public new RepositoryItemDateEdit Properties
-        {
-            get { return (RepositoryItemDateEdit)base.Properties; }
-        }
+        public new RepositoryItemDateEdit Properties => (RepositoryItemDateEdit)base.Properties;
 
-        public DateTime DateTime
-        {
-            get { return EditValue is DateTime ? (DateTime)EditValue : DateTime.MinValue; }
-            set { EditValue = value == DateTime.MinValue ? null : (object)value; }
-        }
+        public DateTime DateTime { get => EditValue is DateTime ? (DateTime)EditValue : DateTime.MinValue; set => EditValue = value == DateTime.MinValue ? null : (object)value; }
 
-        internal override RepositoryItem CreateProperties()
-        {
-            return new RepositoryItemDateEdit();
-        }
+        internal override RepositoryItem CreateProperties() => new RepositoryItemDateEdit();
 
         internal override object NormalizeValue(object value)
         {
-            string s = value as string;
-            if (s == null)
-            {
-                return value;
-            }
             DateTime d;
+            string s = value as string;
+            if (s == null) return value;
             return DateTime.TryParseExact(s.Trim(), Formats, CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? (object)d : null;
         }
 
-        internal override string FormatValue(object value)
-        {
-            return value is DateTime ? ((DateTime)value).ToString("yyyy-MM-dd") : "";
-        }
+        internal override string FormatValue(object value) => value is DateTime ? ((DateTime)value).ToString("yyyy-MM-dd") : "";
 
         internal override void OnBoxTextChanged()
         {
-            string s = Box.Text.Trim();
-            object d = NormalizeValue(s);
-            if (s.Length == 0 || d != null)
-            {
-                SetUserValue(d);
-            }
+            object d = NormalizeValue(Box.Text);
+            if (d != null || Box.Text.Trim().Length == 0) SetUserValue(d);
         }
 
         internal override void OnBoxLeave()
         {
             Updating++;
-            try
-            {
-                UpdateInner();
-            }
-            finally
-            {
-                Updating--;
-            }
+            UpdateInner();
+            Updating--;
         }
 
         protected override void OnClickButton(EditorButton b)
         {
-            if (b.Kind == ButtonPredefines.Combo && !Properties.ReadOnly)
-            {
-                ShowCalendar();
-            }
+            if (b.Kind == ButtonPredefines.Combo) ShowCalendar();
             base.OnClickButton(b);
         }
 
         internal override bool ProcessEditorKey(Keys keyData)
         {
-            if (keyData == (Keys.Alt | Keys.Down) && !Properties.ReadOnly)
-            {
-                ShowCalendar();
-                return true;
-            }
-            return base.ProcessEditorKey(keyData);
+            if (keyData != (Keys.Alt | Keys.Down)) return base.ProcessEditorKey(keyData);
+            ShowCalendar();
+            return true;
         }
 
         private void ShowCalendar()
         {
-            MonthCalendar cal = new MonthCalendar();
-            cal.MaxSelectionCount = 1;
-            if (EditValue is DateTime)
-            {
-                cal.SetDate((DateTime)EditValue);
-            }
-            ToolStripDropDown drop = new ToolStripDropDown();
-            drop.Padding = Padding.Empty;
-            ToolStripControlHost host = new ToolStripControlHost(cal);
-            host.Margin = Padding.Empty;
-            drop.Items.Add(host);
-            cal.DateSelected += delegate(object s, DateRangeEventArgs e)
+            if (Properties.ReadOnly) return;
+            MonthCalendar cal = new MonthCalendar { MaxSelectionCount = 1 };
+            if (EditValue is DateTime) cal.SetDate((DateTime)EditValue);
+            ToolStripDropDown drop = new ToolStripDropDown { Padding = Padding.Empty };
+            drop.Items.Add(new ToolStripControlHost(cal) { Margin = Padding.Empty });
+            cal.DateSelected += (s, e) =>
             {
                 EditValue = e.Start.Date;
                 drop.Close();
@@ -794,36 +521,19 @@ namespace DevExpress.XtraEditors
 
         public CheckEdit()
         {
-            Box.CheckedChanged += delegate { if (Updating == 0) SetUserValue(Box.Checked); };
+            Box.CheckedChanged += (s, e) => { if (Updating == 0) SetUserValue(Box.Checked); };
             HookInner(Box);
         }
 
-        public new RepositoryItemCheckEdit Properties
-        {
-            get { return (RepositoryItemCheckEdit)base.Properties; }
-        }
+        public new RepositoryItemCheckEdit Properties => (RepositoryItemCheckEdit)base.Properties;
 
-        public bool Checked
-        {
-            get { return ToBool(EditValue); }
-            set { EditValue = value; }
-        }
+        public bool Checked { get => ToBool(EditValue); set => EditValue = value; }
 
-        public override string Text
-        {
-            get { return Properties.Caption; }
-            set { Properties.Caption = value; }
-        }
+        public override string Text { get => Properties.Caption; set => Properties.Caption = value; }
 
-        internal override RepositoryItem CreateProperties()
-        {
-            return new RepositoryItemCheckEdit();
-        }
+        internal override RepositoryItem CreateProperties() => new RepositoryItemCheckEdit();
 
-        internal override void UpdateInner()
-        {
-            Box.Checked = ToBool(EditValue);
-        }
+        internal override void UpdateInner() => Box.Checked = ToBool(EditValue);
 
         internal override void OnPropertiesChanged()
         {
@@ -834,10 +544,7 @@ namespace DevExpress.XtraEditors
         protected override void OnEditValueChanged(EventArgs e)
         {
             base.OnEditValueChanged(e);
-            if (CheckedChanged != null)
-            {
-                CheckedChanged(this, e);
-            }
+            CheckedChanged?.Invoke(this, e);
         }
 
         private static bool ToBool(object v)
@@ -855,114 +562,59 @@ namespace DevExpress.XtraEditors
 
     public static class XtraMessageBox
     {
-        public static DialogResult Show(string text)
-        {
-            return Show(null, text, "", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
-        }
+        public static DialogResult Show(string text) => Show(null, text, "", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
 
-        public static DialogResult Show(string text, string caption)
-        {
-            return Show(null, text, caption, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
-        }
+        public static DialogResult Show(string text, string caption) => Show(null, text, caption, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
 
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons)
-        {
-            return Show(null, text, caption, buttons, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
-        }
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons) => Show(null, text, caption, buttons, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
 
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
-        {
-            return Show(null, text, caption, buttons, icon, MessageBoxDefaultButton.Button1);
-        }
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) => Show(null, text, caption, buttons, icon, MessageBoxDefaultButton.Button1);
 
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
-        {
-            return Show(null, text, caption, buttons, icon, defaultButton);
-        }
+            => Show(null, text, caption, buttons, icon, defaultButton);
 
         public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
-        {
-            return Show(owner, text, caption, buttons, icon, MessageBoxDefaultButton.Button1);
-        }
+            => Show(owner, text, caption, buttons, icon, MessageBoxDefaultButton.Button1);
 
         private static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
         {
-            DialogResult[] answers;
-            switch (buttons)
-            {
-                case MessageBoxButtons.OKCancel: answers = new[] { DialogResult.OK, DialogResult.Cancel }; break;
-                case MessageBoxButtons.YesNo: answers = new[] { DialogResult.Yes, DialogResult.No }; break;
-                case MessageBoxButtons.YesNoCancel: answers = new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel }; break;
-                case MessageBoxButtons.RetryCancel: answers = new[] { DialogResult.Retry, DialogResult.Cancel }; break;
-                case MessageBoxButtons.AbortRetryIgnore: answers = new[] { DialogResult.Abort, DialogResult.Retry, DialogResult.Ignore }; break;
-                default: answers = new[] { DialogResult.OK }; break;
-            }
+            DialogResult[] answers = buttons == MessageBoxButtons.OKCancel ? new[] { DialogResult.OK, DialogResult.Cancel }
+                : buttons == MessageBoxButtons.YesNo ? new[] { DialogResult.Yes, DialogResult.No }
+                : buttons == MessageBoxButtons.YesNoCancel ? new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel }
+                : buttons == MessageBoxButtons.RetryCancel ? new[] { DialogResult.Retry, DialogResult.Cancel }
+                : buttons == MessageBoxButtons.AbortRetryIgnore ? new[] { DialogResult.Abort, DialogResult.Retry, DialogResult.Ignore }
+                : new[] { DialogResult.OK };
+            Icon sysIcon = icon == MessageBoxIcon.Question ? SystemIcons.Question : icon == MessageBoxIcon.Information ? SystemIcons.Information
+                : icon == MessageBoxIcon.Warning ? SystemIcons.Warning : icon == MessageBoxIcon.Error ? SystemIcons.Error : null;
             using (XtraForm form = new XtraForm())
             {
                 form.Name = "XtraMessageBoxForm";
                 form.Text = caption ?? "";
                 form.FormBorderStyle = FormBorderStyle.FixedDialog;
-                form.MinimizeBox = false;
-                form.MaximizeBox = false;
-                form.ShowInTaskbar = false;
+                form.MinimizeBox = form.MaximizeBox = form.ShowInTaskbar = false;
                 form.StartPosition = owner == null ? FormStartPosition.CenterScreen : FormStartPosition.CenterParent;
-                int left = 16;
-                Icon sysIcon = icon == MessageBoxIcon.Question ? SystemIcons.Question : icon == MessageBoxIcon.Information ? SystemIcons.Information
-                    : icon == MessageBoxIcon.Warning ? SystemIcons.Warning : icon == MessageBoxIcon.Error ? SystemIcons.Error : null;
-                if (sysIcon != null)
-                {
-                    PictureBox pic = new PictureBox();
-                    pic.Image = sysIcon.ToBitmap();
-                    pic.Bounds = new Rectangle(16, 16, 32, 32);
-                    form.Controls.Add(pic);
-                    left = 60;
-                }
-                Label label = new Label();
-                label.Name = "lblMessage";
-                label.AutoSize = true;
-                label.MaximumSize = new Size(420, 0);
-                label.Text = text ?? "";
-                label.Location = new Point(left, 20);
+                int left = sysIcon == null ? 16 : 60;
+                if (sysIcon != null) form.Controls.Add(new PictureBox { Image = sysIcon.ToBitmap(), Bounds = new Rectangle(16, 16, 32, 32) });
+                Label label = new Label { Name = "lblMessage", AutoSize = true, MaximumSize = new Size(420, 0), Text = text ?? "", Location = new Point(left, 20) };
                 form.Controls.Add(label);
-                Size textSize = label.PreferredSize;
-                int buttonsWidth = answers.Length * 81;
-                int width = Math.Max(left + textSize.Width + 20, buttonsWidth + 24);
-                int top = Math.Max(20 + textSize.Height, 48) + 16;
-                int index = defaultButton == MessageBoxDefaultButton.Button2 ? 1 : defaultButton == MessageBoxDefaultButton.Button3 ? 2 : 0;
+                int width = Math.Max(left + label.PreferredSize.Width + 20, answers.Length * 81 + 24);
+                int top = Math.Max(20 + label.PreferredSize.Height, 48) + 16;
+                int index = Math.Min(defaultButton == MessageBoxDefaultButton.Button2 ? 1 : defaultButton == MessageBoxDefaultButton.Button3 ? 2 : 0, answers.Length - 1);
                 for (int i = 0; i < answers.Length; i++)
                 {
-                    Button b = new Button();
-                    b.Name = answers[i].ToString();
-                    b.Text = ButtonText(answers[i]);
-                    b.DialogResult = answers[i];
-                    b.Bounds = new Rectangle(width - buttonsWidth - 12 + i * 81, top, 75, 25);
+                    string[] texts = { "确定", "取消", "中止", "重试", "忽略", "是", "否" };
+                    Button b = new Button { Name = answers[i].ToString(), Text = texts[(int)answers[i] - 1], DialogResult = answers[i] };
+                    b.Bounds = new Rectangle(width - answers.Length * 81 - 12 + i * 81, top, 75, 25);
                     form.Controls.Add(b);
-                    if (i == Math.Min(index, answers.Length - 1))
+                    if (i == index)
                     {
                         form.AcceptButton = b;
                         form.ActiveControl = b;
                     }
-                    if (answers[i] == DialogResult.Cancel || answers.Length == 1)
-                    {
-                        form.CancelButton = b;
-                    }
+                    if (answers[i] == DialogResult.Cancel || answers.Length == 1) form.CancelButton = b;
                 }
                 form.ClientSize = new Size(width, top + 37);
                 return owner == null ? form.ShowDialog() : form.ShowDialog(owner);
-            }
-        }
-
-        private static string ButtonText(DialogResult r)
-        {
-            switch (r)
-            {
-                case DialogResult.OK: return "确定";
-                case DialogResult.Cancel: return "取消";
-                case DialogResult.Yes: return "是";
-                case DialogResult.No: return "否";
-                case DialogResult.Retry: return "重试";
-                case DialogResult.Abort: return "中止";
-                default: return "忽略";
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for DevExpress WinForms (not available here): GridControl hosting a DataGridView, grid columns and the GridView over a DataView.
+// Stand-in for DevExpress WinForms (not available here): GridControl hosting a DataGridView, grid columns, GridView over a DataView, grid event args.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,13 +24,7 @@ namespace DevExpress.XtraGrid
     {
         public void AddRange(BaseView[] views)
         {
-            foreach (BaseView v in views)
-            {
-                if (!Contains(v))
-                {
-                    Add(v);
-                }
-            }
+            foreach (BaseView v in views.Where(x => !Contains(x))) Add(v);
         }
     }
 
@@ -39,8 +33,7 @@ namespace DevExpress.XtraGrid
         public const int InvalidRowHandle = int.MinValue;
 
         private readonly GridDataGridView grid;
-        private readonly ViewCollection viewCollection = new ViewCollection();
-        internal readonly Panel Footer = new Panel();
+        internal readonly Panel Footer = new Panel { Name = "Footer", Dock = DockStyle.Bottom, Height = 22, Visible = false };
         private BaseView mainView;
         private object dataSource;
 
@@ -48,76 +41,38 @@ namespace DevExpress.XtraGrid
 
         public GridControl()
         {
-            grid = new GridDataGridView(this);
-            grid.Name = "InnerGrid";
-            grid.Dock = DockStyle.Fill;
-            Footer.Name = "Footer";
-            Footer.Dock = DockStyle.Bottom;
-            Footer.Height = 22;
-            Footer.Visible = false;
+            grid = new GridDataGridView(this) { Name = "InnerGrid", Dock = DockStyle.Fill };
             Controls.Add(grid);
             Controls.Add(Footer);
         }
 
-        public DataGridView InnerGrid
-        {
-            get { return grid; }
-        }
-
-        public ViewCollection ViewCollection
-        {
-            get { return viewCollection; }
-        }
+        public DataGridView InnerGrid => grid;
+        public ViewCollection ViewCollection { get; } = new ViewCollection();
+        public new bool Focused => ContainsFocus;
 
         public BaseView MainView
         {
-            get { return mainView; }
+            get => mainView;
             set
             {
-                if (mainView == value)
-                {
-                    return;
-                }
+                if (mainView == value || value == null) return;
                 mainView = value;
-                if (value == null)
-                {
-                    return;
-                }
-                if (!viewCollection.Contains(value))
-                {
-                    viewCollection.Add(value);
-                }
+                if (!ViewCollection.Contains(value)) ViewCollection.Add(value);
                 value.SetGridControl(this);
-                GridView gv = value as GridView;
-                if (gv != null)
-                {
-                    gv.Attach(grid);
-                    if (dataSource != null)
-                    {
-                        gv.SetDataSource(dataSource);
-                    }
-                }
+                (value as GridView)?.Attach(grid);
+                if (dataSource != null) (value as GridView)?.SetDataSource(dataSource);
             }
         }
 
         public object DataSource
         {
-            get { return dataSource; }
+            get => dataSource;
             set
             {
                 dataSource = value;
-                GridView gv = mainView as GridView;
-                if (gv != null)
-                {
-                    gv.SetDataSource(value);
-                }
+                (mainView as GridView)?.SetDataSource(value);
                 OnDataSourceChanged(EventArgs.Empty);
             }
-        }
-
-        public new bool Focused
-        {
-            get { return ContainsFocus; }
         }
 
         public void BeginInit()
@@ -128,28 +83,16 @@ namespace DevExpress.XtraGrid
         {
         }
 
-        protected virtual void OnDataSourceChanged(EventArgs e)
-        {
-            if (DataSourceChanged != null)
-            {
-                DataSourceChanged(this, e);
-            }
-        }
+        protected virtual void OnDataSourceChanged(EventArgs e) => DataSourceChanged?.Invoke(this, e);
 
         private class GridDataGridView : DataGridView
         {
             private readonly GridControl owner;
 
-            public GridDataGridView(GridControl owner)
-            {
-                this.owner = owner;
-            }
+            public GridDataGridView(GridControl owner) => this.owner = owner;
 
             protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
-            {
-                GridView v = owner.MainView as GridView;
-                return (v != null && v.ProcessGridKey(keyData)) || base.ProcessCmdKey(ref msg, keyData);
-            }
+                => (owner.MainView as GridView)?.ProcessGridKey(keyData) == true || base.ProcessCmdKey(ref msg, keyData);
         }
     }
 }
@@ -161,28 +104,13 @@ namespace DevExpress.XtraGrid.Columns
     public class OptionsColumn
     {
         private readonly GridColumn owner;
-        private bool allowEdit = true;
-        private bool readOnly;
+        private bool allowEdit = true, readOnly;
 
-        internal OptionsColumn(GridColumn owner)
-        {
-            this.owner = owner;
-            AllowFocus = true;
-        }
+        internal OptionsColumn(GridColumn owner) => this.owner = owner;
 
-        public bool AllowEdit
-        {
-            get { return allowEdit; }
-            set { allowEdit = value; owner.Changed(); }
-        }
-
-        public bool ReadOnly
-        {
-            get { return readOnly; }
-            set { readOnly = value; owner.Changed(); }
-        }
-
-        public bool AllowFocus { get; set; }
+        public bool AllowEdit { get => allowEdit; set { allowEdit = value; owner.Changed(); } }
+        public bool ReadOnly { get => readOnly; set { readOnly = value; owner.Changed(); } }
+        public bool AllowFocus { get; set; } = true;
     }
 
     public class SummaryItem
@@ -191,26 +119,11 @@ namespace DevExpress.XtraGrid.Columns
         private SummaryItemType summaryType = SummaryItemType.None;
         private string displayFormat = "";
 
-        internal SummaryItem(GridColumn owner)
-        {
-            this.owner = owner;
-            FieldName = "";
-        }
+        internal SummaryItem(GridColumn owner) => this.owner = owner;
 
-        public SummaryItemType SummaryType
-        {
-            get { return summaryType; }
-            set { summaryType = value; owner.Changed(); }
-        }
-
-        public string DisplayFormat
-        {
-            get { return displayFormat; }
-            set { displayFormat = value ?? ""; owner.Changed(); }
-        }
-
-        public string FieldName { get; set; }
-
+        public SummaryItemType SummaryType { get => summaryType; set { summaryType = value; owner.Changed(); } }
+        public string DisplayFormat { get => displayFormat; set { displayFormat = value ?? ""; owner.Changed(); } }
+        public string FieldName { get; set; } = "";
         public object SummaryValue { get; internal set; }
     }
 
@@ -222,116 +135,62 @@ namespace DevExpress.XtraGrid.Columns
 
         public GridColumn()
         {
-            FieldName = "";
-            Name = "";
             OptionsColumn = new OptionsColumn(this);
             SummaryItem = new SummaryItem(this);
-            DisplayFormat = new FormatInfo();
-            AppearanceCell = new AppearanceObject();
-            SummaryText = "";
         }
 
-        public string FieldName { get; set; }
-        public string Name { get; set; }
-        public OptionsColumn OptionsColumn { get; private set; }
-        public SummaryItem SummaryItem { get; private set; }
-        public FormatInfo DisplayFormat { get; private set; }
+        public string FieldName { get; set; } = "";
+        public string Name { get; set; } = "";
+        public OptionsColumn OptionsColumn { get; }
+        public SummaryItem SummaryItem { get; }
+        public FormatInfo DisplayFormat { get; } = new FormatInfo();
         public RepositoryItem ColumnEdit { get; set; }
         public ShowButtonModeEnum ShowButtonMode { get; set; }
-        public AppearanceObject AppearanceCell { get; private set; }
+        public AppearanceObject AppearanceCell { get; } = new AppearanceObject();
         public GridView View { get; internal set; }
-        public string SummaryText { get; internal set; }
-
-        public string Caption
-        {
-            get { return caption; }
-            set { caption = value ?? ""; Changed(); }
-        }
-
-        public int Width
-        {
-            get { return width; }
-            set { width = value; Changed(); }
-        }
+        public string SummaryText { get; internal set; } = "";
+        public string Caption { get => caption; set { caption = value ?? ""; Changed(); } }
+        public int Width { get => width; set { width = value; Changed(); } }
 
         public bool Visible
         {
-            get { return visibleIndex >= 0; }
+            get => visibleIndex >= 0;
             set
             {
-                if (value != Visible)
-                {
-                    VisibleIndex = value ? int.MaxValue : -1;
-                }
+                if (value != Visible) VisibleIndex = value ? int.MaxValue : -1;
             }
         }
 
         public int VisibleIndex
         {
-            get { return visibleIndex; }
+            get => visibleIndex;
             set
             {
-                if (View != null)
-                {
-                    View.MoveColumn(this, value);
-                }
-                else
-                {
-                    visibleIndex = value < 0 ? -1 : value;
-                }
+                if (View != null) View.MoveColumn(this, value);
+                else visibleIndex = value < 0 ? -1 : value;
             }
         }
 
-        internal void Changed()
-        {
-            if (View != null)
-            {
-                View.ApplyColumns();
-            }
-        }
+        internal void Changed() => View?.ApplyColumns();
     }
 
     public class GridColumnCollection : IEnumerable<GridColumn>
     {
-        private readonly List<GridColumn> list = new List<GridColumn>();
         private readonly GridView view;
 
-        internal GridColumnCollection(GridView view)
-        {
-            this.view = view;
-        }
+        internal GridColumnCollection(GridView view) => this.view = view;
 
-        public GridColumn this[string fieldName]
-        {
-            get { return ColumnByFieldName(fieldName); }
-        }
-
-        public GridColumn this[int index]
-        {
-            get { return list[index]; }
-        }
-
-        public int Count
-        {
-            get { return list.Count; }
-        }
-
-        internal List<GridColumn> List
-        {
-            get { return list; }
-        }
+        public GridColumn this[string fieldName] => ColumnByFieldName(fieldName);
+        public GridColumn this[int index] => List[index];
+        public int Count => List.Count;
+        internal List<GridColumn> List { get; } = new List<GridColumn>();
 
         public GridColumn ColumnByFieldName(string fieldName)
-        {
-            return list.FirstOrDefault(c => c.FieldName == fieldName)
-                ?? list.FirstOrDefault(c => string.Equals(c.FieldName, fieldName, StringComparison.OrdinalIgnoreCase));
-        }
+            => List.FirstOrDefault(c => c.FieldName == fieldName) ?? List.FirstOrDefault(c => string.Equals(c.FieldName, fieldName, StringComparison.OrdinalIgnoreCase));
 
         public GridColumn AddField(string fieldName)
         {
-            GridColumn c = new GridColumn();
-            c.FieldName = fieldName;
-            c.Name = "col" + fieldName;
+            GridColumn c = new GridColumn { FieldName = fieldName, Name = "col" + fieldName };
             Add(c);
             return c;
         }
@@ -339,25 +198,19 @@ namespace DevExpress.XtraGrid.Columns
         public void Add(GridColumn column)
         {
             column.View = view;
-            list.Add(column);
+            List.Add(column);
             view.MoveColumn(column, column.visibleIndex);
         }
 
         public void Clear()
         {
-            list.Clear();
+            List.Clear();
             view.ApplyColumns();
         }
 
-        public IEnumerator<GridColumn> GetEnumerator()
-        {
-            return list.ToList().GetEnumerator();
-        }
+        public IEnumerator<GridColumn> GetEnumerator() => List.ToList().GetEnumerator();
 
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
-        }
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }
 
@@ -375,24 +228,15 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public GridControl GridControl
         {
-            get { return gridControl; }
+            get => gridControl;
             set
             {
-                if (value != null && value.MainView == null)
-                {
-                    value.MainView = this;
-                }
-                else
-                {
-                    gridControl = value;
-                }
+                if (value != null && value.MainView == null) value.MainView = this;
+                else gridControl = value;
             }
         }
 
-        internal void SetGridControl(GridControl value)
-        {
-            gridControl = value;
-        }
+        internal void SetGridControl(GridControl value) => gridControl = value;
 
         public void BeginInit()
         {
@@ -416,9 +260,9 @@ namespace DevExpress.XtraGrid.Views.Base
             Value = value;
         }
 
-        public int RowHandle { get; private set; }
-        public GridColumn Column { get; private set; }
-        public object Value { get; private set; }
+        public int RowHandle { get; }
+        public GridColumn Column { get; }
+        public object Value { get; }
     }
 
     public delegate void CellValueChangedEventHandler(object sender, CellValueChangedEventArgs e);
@@ -431,8 +275,8 @@ namespace DevExpress.XtraGrid.Views.Base
             FocusedRowHandle = focusedRowHandle;
         }
 
-        public int PrevFocusedRowHandle { get; private set; }
-        public int FocusedRowHandle { get; private set; }
+        public int PrevFocusedRowHandle { get; }
+        public int FocusedRowHandle { get; }
     }
 
     public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
@@ -447,10 +291,10 @@ namespace DevExpress.XtraGrid.Views.Base
             ListSourceRowIndex = listSourceRowIndex;
         }
 
-        public GridColumn Column { get; private set; }
-        public object Value { get; private set; }
+        public GridColumn Column { get; }
+        public object Value { get; }
         public string DisplayText { get; set; }
-        public int ListSourceRowIndex { get; private set; }
+        public int ListSourceRowIndex { get; }
     }
 
     public delegate void CustomColumnDisplayTextEventHandler(object sender, CustomColumnDisplayTextEventArgs e);
@@ -465,11 +309,724 @@ namespace DevExpress.XtraGrid.Views.Base
             Clicks = clicks;
         }
 
-        public int RowHandle { get; private set; }
-        public GridColumn Column { get; private set; }
-        public MouseButtons Button { get; private set; }
-        public int Clicks { get; private set; }
+        public int RowHandle { get; }
+        public GridColumn Column { get; }
+        public MouseButtons Button { get; }
+        public int Clicks { get; }
     }
 
     public delegate void RowCellClickEventHandler(object sender, RowCellClickEventArgs e);
+}
+
+namespace DevExpress.XtraGrid.Views.Grid
+{
+    public class InitNewRowEventArgs : EventArgs
+    {
+        public InitNewRowEventArgs(int rowHandle) => RowHandle = rowHandle;
+
+        public int RowHandle { get; }
+    }
+
+    public delegate void InitNewRowEventHandler(object sender, InitNewRowEventArgs e);
+
+    public class BaseOptions
+    {
+        internal GridView View;
+
+        internal void Changed() => View?.ApplyColumns();
+    }
+
+    public class GridOptionsBehavior : BaseOptions
+    {
+        private bool editable = true, readOnly;
+
+        public bool Editable { get => editable; set { editable = value; Changed(); } }
+        public bool ReadOnly { get => readOnly; set { readOnly = value; Changed(); } }
+        public EditorShowMode EditorShowMode { get; set; }
+    }
+
+    public class GridOptionsCustomization
+    {
+        public bool AllowSort { get; set; } = true;
+        public bool AllowQuickHideColumns { get; set; } = true;
+        public bool AllowColumnMoving { get; set; } = true;
+        public bool AllowGroup { get; set; } = true;
+        public bool AllowFilter { get; set; } = true;
+    }
+
+    public class GridOptionsNavigation
+    {
+        public bool AutoFocusNewRow { get; set; }
+        public bool EnterMoveNextColumn { get; set; }
+    }
+
+    public class GridOptionsSelection : BaseOptions
+    {
+        private bool multiSelect;
+
+        public bool InvertSelection { get; set; }
+        public bool MultiSelect { get => multiSelect; set { multiSelect = value; Changed(); } }
+    }
+
+    public class GridOptionsView : BaseOptions
+    {
+        private bool showFooter;
+
+        public bool ShowFooter { get => showFooter; set { showFooter = value; Changed(); } }
+        public bool ShowGroupPanel { get; set; } = true;
+        public bool ColumnAutoWidth { get; set; } = true;
+        public bool ShowGroupedColumns { get; set; }
+        public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
+    }
+
+    public class GridOptionsMenu
+    {
+        public bool EnableColumnMenu { get; set; } = true;
+    }
+
+    // Row handles are positions in the view's DataView. The DataGridView runs in virtual mode and only
+    // displays that DataView; changes to the rows are copied to it (SyncGrid), deferred while the
+    // DataGridView is inside one of its own events.
+    public class GridView : ColumnView
+    {
+        private DataGridView grid;
+        private DataView view;
+        private string filter = "";
+        private int focusedHandle = GridControl.InvalidRowHandle;
+        private DataRow focusedRow;
+        private GridColumn focusedColumn;
+        private DataRowView pendingNew;
+        private int busy, suppress;
+        private bool syncPending, inValidate, inPush, hideRequested, modified, pushValue, posted;
+        private string editStartText;
+        private object editingValue, editValue;
+        private DataRowView editRow;
+        private GridColumn editColumn;
+        private Font linkFont;
+
+        public event InitNewRowEventHandler InitNewRow;
+        public event CellValueChangedEventHandler CellValueChanged;
+        public event FocusedRowChangedEventHandler FocusedRowChanged;
+        public event KeyEventHandler KeyDown;
+        public event EventHandler DoubleClick;
+        public event BaseContainerValidateEditorEventHandler ValidatingEditor;
+        public event CustomColumnDisplayTextEventHandler CustomColumnDisplayText;
+        public event RowCellClickEventHandler RowCellClick;
+
+        public GridView()
+        {
+            Columns = new GridColumnCollection(this);
+            OptionsBehavior.View = OptionsSelection.View = OptionsView.View = this;
+        }
+
+        public GridOptionsBehavior OptionsBehavior { get; } = new GridOptionsBehavior();
+        public GridOptionsCustomization OptionsCustomization { get; } = new GridOptionsCustomization();
+        public GridOptionsNavigation OptionsNavigation { get; } = new GridOptionsNavigation();
+        public GridOptionsSelection OptionsSelection { get; } = new GridOptionsSelection();
+        public GridOptionsView OptionsView { get; } = new GridOptionsView();
+        public GridOptionsMenu OptionsMenu { get; } = new GridOptionsMenu();
+        public GridColumnCollection Columns { get; }
+        public object DataSource => view;
+        public int RowCount => view == null ? 0 : view.Count;
+        public bool IsLastRow => RowCount > 0 && focusedHandle == RowCount - 1;
+        public bool EditingValueModified => inValidate ? modified : IsEditing && grid.EditingControl != null && grid.EditingControl.Text != editStartText;
+        public object EditingValue => inValidate ? editingValue : IsEditing ? grid.EditingControl?.Text : null;
+        private bool IsEditing => grid != null && grid.IsCurrentCellInEditMode;
+
+        public int FocusedRowHandle
+        {
+            get => focusedHandle;
+            set
+            {
+                if (RowCount == 0 || value < 0 || !EndEdit()) return;
+                Run(() => MoveFocus(Math.Min(value, RowCount - 1)));
+            }
+        }
+
+        public GridColumn FocusedColumn
+        {
+            get => focusedColumn ?? Columns.List.Where(c => c.Visible).OrderBy(c => c.visibleIndex).FirstOrDefault() ?? Columns.List.FirstOrDefault();
+            set
+            {
+                focusedColumn = value;
+                Run(null);
+            }
+        }
+
+        public string ActiveFilterString
+        {
+            get => filter;
+            set
+            {
+                filter = value ?? "";
+                if (view != null) Run(ApplyFilter);
+            }
+        }
+
+        public void PostEditor()
+        {
+            bool wasEditing = IsEditing && !inValidate && !inPush;
+            posted = false;
+            if (EndEdit() && wasEditing && posted) Run(() => CommitPending());
+        }
+
+        public bool UpdateCurrentRow()
+        {
+            bool ok = EndEdit();
+            if (ok) Run(() => ok = CommitPending());
+            return ok;
+        }
+
+        public void HideEditor()
+        {
+            if (inValidate) hideRequested = true;
+            if (!IsEditing || inValidate || inPush) return;
+            hideRequested = true;
+            Run(() =>
+            {
+                grid.CancelEdit();
+                grid.EndEdit();
+            });
+            hideRequested = false;
+        }
+
+        public void ShowEditor()
+        {
+            if (grid == null || focusedHandle < 0 || IsEditing) return;
+            if (syncPending) SyncGrid();
+            PushFocus();
+            if (grid.CurrentCell != null && grid.CurrentCell.RowIndex == focusedHandle) grid.BeginEdit(true);
+        }
+
+        public int[] GetSelectedRows()
+        {
+            List<int> rows = grid == null ? new List<int>() : grid.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index).Where(i => i < RowCount).ToList();
+            if (rows.Count == 0 && focusedHandle >= 0) rows.Add(focusedHandle);
+            rows.Sort();
+            return rows.ToArray();
+        }
+
+        public void SelectRow(int rowHandle)
+        {
+            if (grid != null && rowHandle >= 0 && rowHandle < grid.RowCount) grid.Rows[rowHandle].Selected = true;
+        }
+
+        public void ClearSelection() => grid?.ClearSelection();
+
+        public void DeleteRow(int rowHandle)
+        {
+            DataRow r = GetDataRow(rowHandle);
+            if (r == null) return;
+            if (editRow != null && editRow.Row == r) HideEditor();
+            Run(() =>
+            {
+                DataRowView p = pendingNew != null && pendingNew.Row == r && pendingNew.IsNew ? pendingNew : null;
+                if (p != null) pendingNew = null;
+                if (p != null) p.CancelEdit();
+                else r.Delete();
+            });
+        }
+
+        public void DeleteSelectedRows()
+        {
+            foreach (DataRow r in GetSelectedRows().Select(GetDataRow).ToList()) DeleteRow(IndexOfRow(r));
+        }
+
+        public DataRow GetDataRow(int rowHandle) => view != null && rowHandle >= 0 && rowHandle < view.Count ? view[rowHandle].Row : null;
+
+        public DataRow GetFocusedDataRow() => GetDataRow(focusedHandle);
+
+        public object GetRowCellValue(int rowHandle, string fieldName)
+        {
+            DataRow r = GetDataRow(rowHandle);
+            return r == null || fieldName == null || !r.Table.Columns.Contains(fieldName) ? null : r[fieldName];
+        }
+
+        public object GetRowCellValue(int rowHandle, GridColumn column) => GetRowCellValue(rowHandle, column?.FieldName);
+
+        public object GetFocusedRowCellValue(string fieldName) => GetRowCellValue(focusedHandle, fieldName);
+
+        public object GetFocusedRowCellValue(GridColumn column) => GetRowCellValue(focusedHandle, column);
+
+        public void SetRowCellValue(int rowHandle, string fieldName, object value)
+        {
+            DataRow r = GetDataRow(rowHandle);
+            if (r == null || fieldName == null || !r.Table.Columns.Contains(fieldName)) return;
+            Run(() =>
+            {
+                object v = value ?? DBNull.Value;
+                Safe(() => v = BaseEdit.ToType(value, r.Table.Columns[fieldName].DataType));
+                r[fieldName] = v;
+                GridColumn c = Columns[fieldName];
+                if (c != null) CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(IndexOfRow(r), c, v));
+            });
+        }
+
+        public void SetRowCellValue(int rowHandle, GridColumn column, object value) => SetRowCellValue(rowHandle, column?.FieldName, value);
+
+        public void SetFocusedRowCellValue(string fieldName, object value) => SetRowCellValue(focusedHandle, fieldName, value);
+
+        public string GetRowCellDisplayText(int rowHandle, GridColumn column)
+            => column == null || GetDataRow(rowHandle) == null ? "" : DisplayText(column, rowHandle, GetRowCellValue(rowHandle, column));
+
+        public string GetRowCellDisplayText(int rowHandle, string fieldName) => GetRowCellDisplayText(rowHandle, Columns[fieldName]);
+
+        public void AddNewRow()
+        {
+            if (view == null || !EndEdit()) return;
+            Run(() =>
+            {
+                CommitPending();
+                pendingNew = view.AddNew();
+                int old = focusedHandle;
+                focusedRow = pendingNew.Row;
+                focusedHandle = IndexOfRow(focusedRow);
+                if (old != focusedHandle) FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(old, focusedHandle));
+                InitNewRow?.Invoke(this, new InitNewRowEventArgs(focusedHandle));
+            });
+        }
+
+        public void RefreshData() => Run(RowsChanged);
+
+        public void PopulateColumns()
+        {
+            Columns.List.Clear();
+            AddMissingColumns();
+            RebuildGridColumns();
+        }
+
+        protected virtual void OnKeyDown(KeyEventArgs e) => KeyDown?.Invoke(this, e);
+
+        internal void Attach(DataGridView g)
+        {
+            grid = g;
+            g.VirtualMode = true;
+            g.AllowUserToAddRows = g.AllowUserToDeleteRows = g.AllowUserToResizeRows = g.AutoGenerateColumns = false;
+            g.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+            g.RowHeadersWidth = 24;
+            g.CellValueNeeded += OnCellValueNeeded;
+            g.CellValuePushed += OnCellValuePushed;
+            g.CellFormatting += OnCellFormatting;
+            g.CellBeginEdit += OnCellBeginEdit;
+            g.EditingControlShowing += OnEditingControlShowing;
+            g.CellValidating += OnCellValidating;
+            g.CellEndEdit += (s, e) => editRow = null;
+            g.CurrentCellChanged += OnCurrentCellChanged;
+            g.CellMouseClick += OnCellMouseClick;
+            g.CellDoubleClick += (s, e) => { if (e.RowIndex >= 0) DoubleClick?.Invoke(this, EventArgs.Empty); };
+            g.DataError += (s, e) => e.ThrowException = false;
+            g.ColumnWidthChanged += (s, e) => LayoutFooter();
+            g.Scroll += (s, e) => LayoutFooter();
+            g.Resize += (s, e) => LayoutFooter();
+            RebuildGridColumns();
+        }
+
+        internal void SetDataSource(object ds)
+        {
+            DataView src = ds as DataView;
+            DataTable table = src != null ? src.Table : ds as DataTable;
+            HideEditor();
+            Run(() =>
+            {
+                if (view != null && view.Table == table) return;
+                if (view != null) view.ListChanged -= OnListChanged;
+                if (pendingNew != null && pendingNew.IsNew) pendingNew.CancelEdit();
+                pendingNew = null;
+                view = table == null ? null : new DataView(table);
+                if (view == null) return;
+                if (src != null && filter.Length == 0) filter = src.RowFilter;
+                ApplyFilter();
+                view.ListChanged += OnListChanged;
+            });
+            Run(() =>
+            {
+                AddMissingColumns();
+                RebuildGridColumns();
+                RowsChanged();
+            });
+        }
+
+        internal void MoveColumn(GridColumn column, int index)
+        {
+            List<GridColumn> visible = Columns.List.Where(c => c.visibleIndex >= 0 && c != column).OrderBy(c => c.visibleIndex).ToList();
+            column.visibleIndex = -1;
+            if (index >= 0) visible.Insert(Math.Min(index, visible.Count), column);
+            for (int i = 0; i < visible.Count; i++) visible[i].visibleIndex = i;
+            ApplyColumns();
+        }
+
+        internal void ApplyColumns()
+        {
+            if (grid == null) return;
+            if (grid.Columns.Count != Columns.Count)
+            {
+                RebuildGridColumns();
+                return;
+            }
+            grid.MultiSelect = OptionsSelection.MultiSelect;
+            Run(() =>
+            {
+                suppress++;
+                foreach (GridColumn c in Columns.List.OrderBy(x => x.visibleIndex < 0 ? int.MaxValue : x.visibleIndex))
+                {
+                    DataGridViewColumn gc = GridCol(c);
+                    gc.HeaderText = c.Caption.Length > 0 ? c.Caption : c.FieldName;
+                    gc.Width = Math.Max(c.Width, 5);
+                    gc.ReadOnly = !CanEdit(c);
+                    Safe(() => gc.Visible = c.Visible);
+                    // Moving each column to the end in order gives the same order on .NET and Mono.
+                    if (!Safe(() => gc.DisplayIndex = 10000)) Safe(() => gc.DisplayIndex = grid.Columns.Count - 1);
+                }
+                suppress--;
+                UpdateFooter();
+            });
+        }
+
+        internal bool ProcessGridKey(Keys keyData)
+        {
+            Keys code = keyData & Keys.KeyCode;
+            if (code == Keys.ShiftKey || code == Keys.ControlKey || code == Keys.Menu) return false;
+            if (IsEditing && code != Keys.Enter && code != Keys.Down && code != Keys.Up && (keyData & Keys.Control) == 0 && (code < Keys.F1 || code > Keys.F24)) return false;
+            KeyEventArgs e = new KeyEventArgs(keyData);
+            OnKeyDown(e);
+            if (e.Handled || e.SuppressKeyPress) return true;
+            if (keyData != Keys.Enter) return false;
+            if (!EndEdit()) return true;
+            List<GridColumn> visible = Columns.List.Where(c => c.Visible).OrderBy(c => c.visibleIndex).ToList();
+            int next = visible.IndexOf(FocusedColumn) + 1;
+            if (OptionsNavigation.EnterMoveNextColumn && next > 0 && next < visible.Count)
+            {
+                FocusedColumn = visible[next];
+            }
+            else if (focusedHandle >= 0 && focusedHandle < RowCount - 1)
+            {
+                if (OptionsNavigation.EnterMoveNextColumn && visible.Count > 0) focusedColumn = visible[0];
+                FocusedRowHandle = focusedHandle + 1;
+            }
+            return true;
+        }
+
+        // Runs an action with DataGridView row updates deferred; afterwards brings the DataGridView up to date.
+        private void Run(Action action, bool fromGrid = false)
+        {
+            busy++;
+            try
+            {
+                action?.Invoke();
+            }
+            finally
+            {
+                busy--;
+            }
+            if (busy > 0) return;
+            if (!fromGrid && syncPending) SyncGrid();
+            else if (!fromGrid) PushFocus();
+            else if (syncPending && grid != null && grid.IsHandleCreated) grid.BeginInvoke(new MethodInvoker(() => { if (syncPending && busy == 0) SyncGrid(); }));
+        }
+
+        private static bool Safe(Action action)
+        {
+            try
+            {
+                action();
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        private bool EndEdit()
+        {
+            bool ok = true;
+            if (IsEditing && !inValidate && !inPush) Run(() => ok = Safe(() => grid.EndEdit()) && !grid.IsCurrentCellInEditMode);
+            return ok;
+        }
+
+        private bool CommitPending()
+        {
+            bool ok = pendingNew == null || !pendingNew.IsNew || Safe(pendingNew.EndEdit);
+            if (ok) pendingNew = null;
+            return ok;
+        }
+
+        private void ApplyFilter() => Safe(() => view.RowFilter = filter);
+
+        private void AddMissingColumns()
+        {
+            foreach (DataColumn dc in view == null ? new DataColumn[0] : view.Table.Columns.Cast<DataColumn>().ToArray())
+            {
+                if (Columns[dc.ColumnName] != null) continue;
+                GridColumn c = new GridColumn { FieldName = dc.ColumnName, Name = "col" + dc.ColumnName, View = this };
+                c.visibleIndex = Columns.List.Count(x => x.visibleIndex >= 0);
+                Columns.List.Add(c);
+            }
+        }
+
+        private int IndexOfRow(DataRow r)
+        {
+            for (int i = 0; r != null && i < RowCount; i++)
+            {
+                if (view[i].Row == r) return i;
+            }
+            return -1;
+        }
+
+        private void MoveFocus(int h)
+        {
+            int old = focusedHandle;
+            focusedRow = view[h].Row;
+            focusedHandle = h;
+            if (pendingNew != null && pendingNew.Row != focusedRow) CommitPending();
+            if (old != focusedHandle) FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(old, focusedHandle));
+        }
+
+        private void OnListChanged(object sender, ListChangedEventArgs e)
+        {
+            Run(() =>
+            {
+                if (e.ListChangedType != ListChangedType.ItemChanged) RowsChanged();
+                grid?.Invalidate();
+                UpdateFooter();
+            }, inValidate || inPush || suppress > 0);
+        }
+
+        private void RowsChanged()
+        {
+            int old = focusedHandle;
+            DataRow oldRow = focusedRow;
+            int h = IndexOfRow(focusedRow);
+            if (h < 0) h = RowCount == 0 ? GridControl.InvalidRowHandle : Math.Min(Math.Max(old, 0), RowCount - 1);
+            focusedHandle = h;
+            focusedRow = GetDataRow(h);
+            syncPending = true;
+            UpdateFooter();
+            if (h != old || focusedRow != oldRow) FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(old, h));
+        }
+
+        private void SyncGrid()
+        {
+            syncPending = false;
+            if (grid == null || grid.Columns.Count == 0) return;
+            suppress++;
+            hideRequested = true;
+            Safe(() =>
+            {
+                if (grid.RowCount == RowCount) return;
+                if (grid.IsCurrentCellInEditMode && grid.CancelEdit()) grid.EndEdit();
+                if (RowCount == 0) grid.Rows.Clear();
+                else grid.RowCount = RowCount;
+            });
+            grid.Invalidate();
+            hideRequested = false;
+            suppress--;
+            PushFocus();
+            LayoutFooter();
+        }
+
+        private void PushFocus()
+        {
+            if (grid == null || focusedHandle < 0 || focusedHandle >= grid.RowCount) return;
+            DataGridViewColumn gc = GridCol(FocusedColumn);
+            if (gc == null || !gc.Visible) gc = grid.Columns.GetFirstColumn(DataGridViewElementStates.Visible);
+            DataGridViewCell cur = grid.CurrentCell;
+            if (gc == null || (cur != null && cur.RowIndex == focusedHandle && cur.ColumnIndex == gc.Index)) return;
+            suppress++;
+            Safe(() => grid.CurrentCell = grid[gc.Index, focusedHandle]);
+            suppress--;
+        }
+
+        private void RebuildGridColumns()
+        {
+            if (grid == null) return;
+            suppress++;
+            if (grid.IsCurrentCellInEditMode) grid.CancelEdit();
+            grid.Rows.Clear();
+            grid.Columns.Clear();
+            foreach (GridColumn c in Columns.List)
+            {
+                DataColumn dc = DataColumnOf(c);
+                bool check = dc != null && dc.DataType == typeof(bool) && (c.ColumnEdit == null || c.ColumnEdit is RepositoryItemCheckEdit);
+                DataGridViewColumn gc = check ? (DataGridViewColumn)new DataGridViewCheckBoxColumn() : new DataGridViewTextBoxColumn();
+                gc.Name = c.FieldName;
+                gc.ValueType = check ? typeof(bool) : typeof(string);
+                gc.SortMode = DataGridViewColumnSortMode.NotSortable;
+                gc.Tag = c;
+                grid.Columns.Add(gc);
+            }
+            suppress--;
+            syncPending = true;
+            ApplyColumns();
+        }
+
+        private DataColumn DataColumnOf(GridColumn c) => view != null && c != null && view.Table.Columns.Contains(c.FieldName) ? view.Table.Columns[c.FieldName] : null;
+
+        private bool CanEdit(GridColumn c)
+        {
+            DataColumn dc = DataColumnOf(c);
+            return OptionsBehavior.Editable && !OptionsBehavior.ReadOnly && c.OptionsColumn.AllowEdit && !c.OptionsColumn.ReadOnly && c.OptionsColumn.AllowFocus
+                && dc != null && !dc.ReadOnly;
+        }
+
+        private GridColumn ColOf(int index) => grid != null && index >= 0 && index < grid.Columns.Count ? grid.Columns[index].Tag as GridColumn : null;
+
+        private DataGridViewColumn GridCol(GridColumn c) => grid?.Columns.Cast<DataGridViewColumn>().FirstOrDefault(x => x.Tag == c && c != null);
+
+        private bool IsCheckColumn(int index) => grid.Columns[index] is DataGridViewCheckBoxColumn;
+
+        private string DisplayText(GridColumn c, int h, object value)
+        {
+            CustomColumnDisplayTextEventArgs a = new CustomColumnDisplayTextEventArgs(c, value,
+                FormatInfo.Format(value, c.DisplayFormat.FormatType == FormatType.None ? null : c.DisplayFormat.FormatString), h);
+            CustomColumnDisplayText?.Invoke(this, a);
+            return a.DisplayText ?? "";
+        }
+
+        private void OnCellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
+        {
+            object v = GetRowCellValue(e.RowIndex, ColOf(e.ColumnIndex));
+            e.Value = IsCheckColumn(e.ColumnIndex) ? v is bool && (bool)v : v;
+        }
+
+        private void OnCellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            GridColumn c = ColOf(e.ColumnIndex);
+            if (c == null || e.RowIndex < 0 || e.RowIndex >= RowCount) return;
+            if (!c.AppearanceCell.BackColor.IsEmpty) e.CellStyle.BackColor = c.AppearanceCell.BackColor;
+            if (!c.AppearanceCell.ForeColor.IsEmpty) e.CellStyle.ForeColor = c.AppearanceCell.ForeColor;
+            RepositoryItemHyperLinkEdit link = c.ColumnEdit as RepositoryItemHyperLinkEdit;
+            if (link != null)
+            {
+                e.CellStyle.ForeColor = link.LinkColor.IsEmpty ? Color.Blue : link.LinkColor;
+                e.CellStyle.Font = linkFont ?? (linkFont = new Font(grid.Font, FontStyle.Underline));
+            }
+            if (IsCheckColumn(e.ColumnIndex)) return;
+            e.Value = DisplayText(c, e.RowIndex, GetRowCellValue(e.RowIndex, c));
+            e.FormattingApplied = true;
+        }
+
+        private void OnCellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
+        {
+            GridColumn c = ColOf(e.ColumnIndex);
+            e.Cancel = c == null || e.RowIndex >= RowCount || !CanEdit(c);
+            if (e.Cancel) return;
+            editRow = view[e.RowIndex];
+            editColumn = c;
+            object v = GetRowCellValue(e.RowIndex, c);
+            editStartText = IsCheckColumn(e.ColumnIndex) ? (v is bool && (bool)v).ToString() : FormatInfo.Format(v, null);
+        }
+
+        private void OnEditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
+        {
+            e.Control.Text = editStartText;
+            e.Control.DoubleClick -= OnEditorDoubleClick;
+            e.Control.DoubleClick += OnEditorDoubleClick;
+        }
+
+        private void OnEditorDoubleClick(object sender, EventArgs e) => DoubleClick?.Invoke(this, EventArgs.Empty);
+
+        private void OnCellValidating(object sender, DataGridViewCellValidatingEventArgs e)
+        {
+            pushValue = false;
+            if (!IsEditing || editRow == null || hideRequested || inValidate) return;
+            object formatted = e.FormattedValue is CheckState ? (CheckState)e.FormattedValue == CheckState.Checked : e.FormattedValue;
+            string text = Convert.ToString(formatted, CultureInfo.CurrentCulture);
+            modified = text != editStartText;
+            if (!modified) return;
+            BaseContainerValidateEditorEventArgs args = new BaseContainerValidateEditorEventArgs(formatted is bool ? formatted : text);
+            inValidate = true;
+            Run(() =>
+            {
+                editingValue = args.Value;
+                ValidatingEditor?.Invoke(this, args);
+                if (hideRequested) return;
+                DataColumn dc = DataColumnOf(editColumn);
+                if (args.Valid && !Safe(() => editValue = dc == null ? args.Value : BaseEdit.ToType(args.Value, dc.DataType))) args.Valid = false;
+                e.Cancel = !args.Valid;
+                grid.Rows[e.RowIndex].Cells[e.ColumnIndex].ErrorText = args.Valid ? "" : string.IsNullOrEmpty(args.ErrorText) ? "Invalid value" : args.ErrorText;
+                pushValue = args.Valid;
+            }, true);
+            inValidate = hideRequested = false;
+        }
+
+        private void OnCellValuePushed(object sender, DataGridViewCellValueEventArgs e)
+        {
+            DataRowView drv = editRow;
+            if (!pushValue || drv == null) return;
+            pushValue = false;
+            inPush = true;
+            Run(() =>
+            {
+                posted = Safe(() => drv.Row[editColumn.FieldName] = editValue);
+                if (posted) CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(IndexOfRow(drv.Row), editColumn, editValue));
+            }, true);
+            inPush = false;
+        }
+
+        private void OnCurrentCellChanged(object sender, EventArgs e)
+        {
+            DataGridViewCell cur = grid.CurrentCell;
+            if (suppress > 0 || cur == null) return;
+            focusedColumn = ColOf(cur.ColumnIndex) ?? focusedColumn;
+            if (cur.RowIndex < RowCount && cur.RowIndex != focusedHandle) Run(() => MoveFocus(cur.RowIndex), true);
+        }
+
+        private void OnCellMouseClick(object sender, DataGridViewCellMouseEventArgs e)
+        {
+            if (e.RowIndex < 0 || e.RowIndex >= RowCount) return;
+            GridColumn c = ColOf(e.ColumnIndex);
+            RowCellClick?.Invoke(this, new RowCellClickEventArgs(e.RowIndex, c, e.Button, e.Clicks));
+            DataGridViewCell cur = grid.CurrentCell;
+            if (e.Button == MouseButtons.Left && Control.ModifierKeys == Keys.None && c != null && CanEdit(c) && !IsEditing
+                && cur != null && cur.RowIndex == e.RowIndex && cur.ColumnIndex == e.ColumnIndex) grid.BeginEdit(true);
+        }
+
+        private void UpdateFooter()
+        {
+            if (GridControl == null) return;
+            GridControl.Footer.Visible = OptionsView.ShowFooter;
+            foreach (GridColumn c in Columns.List)
+            {
+                SummaryItemType t = c.SummaryItem.SummaryType;
+                DataColumn dc = DataColumnOf(c);
+                List<decimal> values = new List<decimal>();
+                for (int i = 0; dc != null && i < RowCount; i++)
+                {
+                    object v = view[i].Row[dc];
+                    if (!(v is DBNull || v is string || v is bool || v is DateTime)) values.Add(Convert.ToDecimal(v, CultureInfo.InvariantCulture));
+                }
+                object value = dc == null || t == SummaryItemType.None || t == SummaryItemType.Custom ? null
+                    : t == SummaryItemType.Count ? RowCount : t == SummaryItemType.Sum ? values.Sum()
+                    : values.Count == 0 ? (object)null : t == SummaryItemType.Min ? values.Min() : t == SummaryItemType.Max ? values.Max() : (object)values.Average();
+                c.SummaryItem.SummaryValue = value;
+                string format = c.SummaryItem.DisplayFormat.Length > 0 ? c.SummaryItem.DisplayFormat : c.DisplayFormat.FormatType != FormatType.None ? c.DisplayFormat.FormatString : null;
+                c.SummaryText = FormatInfo.Format(value, format);
+            }
+            LayoutFooter();
+        }
+
+        private void LayoutFooter()
+        {
+            if (grid == null || GridControl == null || !OptionsView.ShowFooter) return;
+            Panel p = GridControl.Footer;
+            HashSet<string> used = new HashSet<string>();
+            int x = (grid.RowHeadersVisible ? grid.RowHeadersWidth : 0) - grid.HorizontalScrollingOffset;
+            foreach (DataGridViewColumn gc in grid.Columns.Cast<DataGridViewColumn>().Where(k => k.Visible).OrderBy(k => k.DisplayIndex))
+            {
+                GridColumn c = gc.Tag as GridColumn;
+                if (c != null && c.SummaryText.Length > 0)
+                {
+                    string name = "Footer_" + c.FieldName;
+                    Label l = p.Controls[name] as Label;
+                    if (l == null) p.Controls.Add(l = new Label { Name = name, TextAlign = ContentAlignment.MiddleRight });
+                    l.Bounds = new Rectangle(x, 2, gc.Width, p.Height - 4);
+                    l.Text = c.SummaryText;
+                    used.Add(name);
+                }
+                x += gc.Width;
+            }
+            foreach (Control l in p.Controls.Cast<Control>().Where(l => !used.Contains(l.Name)).ToList()) l.Dispose();
+        }
+    }
 }
