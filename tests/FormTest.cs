@@ -161,8 +161,35 @@ namespace Torvoza.Tests
                 f.GetType().GetMethod("PasteText").Invoke(f, new object[] { paste });
                 Click(f, "btnOK");
             }));
+            DoubleClickQuantity(view);
+        }
+
+        protected void DoubleClickQuantity(GridView view)
+        {
             view.FocusedColumn = view.Columns["Quantity"];
             Call(view == View("gvParentGoods") ? "gvParentGoods_DoubleClick" : "gvChildGoods_DoubleClick", null, EventArgs.Empty);
+        }
+
+        /// <summary>New slip with one bundle and its components: goods numbers each followed by the pasted sizes.</summary>
+        protected void NewSlip(string warehouse, string supply, params string[] goodsAndSizes)
+        {
+            Toolbar(ToolbarItems.New);
+            Header(warehouse, supply);
+            GridView parent = View("gvParentGoods"), child = View("gvChildGoods");
+            Type(parent, "Goods_No", goodsAndSizes[0]);
+            Sizes(parent, goodsAndSizes[1]);
+            for (int i = 2; i < goodsAndSizes.Length; i += 2)
+            {
+                if (i > 2) child.AddNewRow();
+                Type(child, "Goods_No", goodsAndSizes[i]);
+                Sizes(child, goodsAndSizes[i + 1]);
+            }
+        }
+
+        /// <summary>Pieces of a goods in a warehouse's stock.</summary>
+        protected static int Stock(string warehouse, string goods)
+        {
+            return Convert.ToInt32(Scalar("SELECT COALESCE(SUM(S1 + S2 + S3 + S4 + S5 + S6), 0) FROM Stock WHERE Warehouse_No = @p0 AND Goods_No = @p1", warehouse, goods));
         }
 
         protected static object Scalar(string sql, params object[] values)

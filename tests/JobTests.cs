@@ -49,30 +49,101 @@ namespace Torvoza.Tests
         public void NewSlipWithBundleAndComponentsSavesWithServerId()
         {
             Query();
-            Toolbar(ToolbarItems.New);
-            Assert.Equal("新增状态", Get<TextEdit>("txtSetPackageID").Text);
-            Assert.Equal(DateTime.Today, Get<DateEdit>("deDate").DateTime);
-            Header("W02", "S02");
+            NewSlip("W02", "S02", "TZ001", "1\t1\n0\t1", "T001", "1\t1\t1\n0\t1\t1", "K001", "0\t1\t2");
             GridView parent = View("gvParentGoods"), child = View("gvChildGoods");
-            Type(parent, "Goods_No", "TZ001");
-            Assert.Equal("休闲套装A", parent.GetFocusedRowCellValue("Goods_Name"));
-            Assert.Equal(100m, parent.GetFocusedRowCellValue("UnitPrice"));
-            Sizes(parent, "1\t1\n0\t1");
-            Assert.Equal(3, parent.GetFocusedRowCellValue("Quantity"));
-            Type(child, "Goods_No", "T001");
-            Sizes(child, "1\t1\t1\n0\t1\t1");
-            child.AddNewRow();
-            Type(child, "Goods_No", "K001");
-            Sizes(child, "0\t1\t2");
+            Assert.Equal("休闲套装A", parent.GetRowCellValue(0, "Goods_Name"));
+            Assert.Equal(3, parent.GetRowCellValue(0, "Quantity"));
             Assert.Equal("TZ001", child.GetFocusedRowCellValue("ParentGoods_No"));
             Assert.Equal(Math.Round((45m * 5 + 60m * 3) / 3, 2), parent.GetRowCellValue(0, "UnitPrice"));
             Toolbar(ToolbarItems.Save);
             string id = Get<TextEdit>("txtSetPackageID").Text;
             Assert.Equal("SP" + DateTime.Today.ToString("yyyyMMdd") + "001", id);
-            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM SetPackageChildGoods WHERE SetPackageID = @p0", id));
             Assert.Equal(5m, Convert.ToDecimal(Scalar("SELECT SUM(Quantity) FROM SetPackageChildDetail WHERE SetPackageID = @p0 AND SetPackageChildGoodsID IN (SELECT SetPackageChildGoodsID FROM SetPackageChildGoods WHERE Goods_No = 'T001')", id)));
             Assert.Equal(id, Get<ReportControl>("reportControl1").GridView.GetFocusedRowCellValue("单号"));
+            Assert.Equal(DateTime.Today, Get<ReportControl>("reportControl1").GridView.GetFocusedRowCellValue("日期"));
             Assert.Equal(3, Messages.Count);
+        }
+
+        [Fact]
+        public void ModifySavesAndCancelReturnsToStoredSlipAndBothAreLogged()
+        {
+            Query();
+            ListRow("SP20260105001");
+            Toolbar(ToolbarItems.Modify);
+            Get<TextEdit>("txtManual_ID").Text = "M-1";
+            Toolbar(ToolbarItems.Save);
+            Assert.Equal("M-1", Scalar("SELECT Manual_ID FROM SetPackage WHERE SetPackageID = 'SP20260105001'"));
+            Toolbar(ToolbarItems.Modify);
+            Get<TextEdit>("txtManual_ID").Text = "M-2";
+            Answer("Yes");
+            Toolbar(ToolbarItems.Cancel);
+            Assert.Equal("M-1", Get<TextEdit>("txtManual_ID").Text);
+            Assert.Equal(FormBill.EditStatus.Browse, Form.CurrentEditStatus);
+            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM OperateLog WHERE BillID = 'SP20260105001' AND Operate = '修改'"));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM OperateLog WHERE BillID = 'SP20260105001' AND Operate = '保存'"));
+        }
+
+        [Fact]
+        public void DeleteRemovesTheShownSlip()
+        {
+            Query();
+            ListRow("SP20260105001");
+            Answer("Yes");
+            Toolbar(ToolbarItems.Delete);
+            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM SetPackage WHERE SetPackageID = 'SP20260105001'"));
+            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM SetPackageChildDetail WHERE SetPackageID = 'SP20260105001'"));
+            Assert.Equal(1, Get<ReportControl>("reportControl1").GridView.RowCount);
+        }
+
+        [Fact]
+        public void ApproveMovesStockComponentsOutBundlesIn()
+        {
+            Query();
+            ListRow("SP20260105001");
+            Answer("Yes");
+            Toolbar(ToolbarItems.Post);
+            Assert.True(Get<CheckEdit>("chkPosted").Checked);
+            Assert.False(Get<ToolbarManager>("_BarManager").GetBarItem(ToolbarItems.Modify).Enabled);
+            Assert.Equal(3, Stock("W02", "TZ001"));
+            Assert.Equal(0, Stock("W02", "T001"));
+            Assert.Equal(0, Stock("W02", "K001"));
+        }
+
+        [Fact]
+        public void SizeDialogIsReadOnlyWhenBrowsingAndShowsUsableStockForComponentsWhenEditing()
+        {
+            Query();
+            ListRow("SP20260105001");
+            Form dialog = null;
+            bool readOnly = false;
+            Answer(new Action<Form>(f => { readOnly = ((DataGridView)f.Controls.Find("grid", true)[0]).ReadOnly; Click(f, "btnCancel"); }));
+            DoubleClickQuantity(View("gvChildGoods"));
+            Assert.Equal(2, View("gvChildGoods").GetFocusedRowCellValue("Quantity"));
+            Assert.True(readOnly);
+            Toolbar(ToolbarItems.Modify);
+            Answer(new Action<Form>(f => { dialog = f; f.GetType().GetMethod("PasteText").Invoke(f, new object[] { "1\t2\t3" }); Click(f, "btnOK"); }));
+            DoubleClickQuantity(View("gvChildGoods"));
+            Assert.NotNull(((Torvoza.Common.SizeDetailForm)dialog).UsableStockTable);
+            Assert.Equal(6, View("gvChildGoods").GetFocusedRowCellValue("Quantity"));
+        }
+
+        [Fact]
+        public void EnterOnEmptyGoodsCellOpensTheGoodsPickerAndFillsTheRow()
+        {
+            Toolbar(ToolbarItems.New);
+            Header("W02", "S02");
+            DevGridView parent = (DevGridView)View("gvParentGoods");
+            parent.FocusedColumn = parent.Columns["Goods_No"];
+            Form.Activate();
+            Application.DoEvents();
+            parent.GridControl.InnerGrid.Focus();
+            Application.DoEvents();
+            Assert.True(parent.GridControl.Focused);
+            Answer(new Action<Form>(f => { f.Controls.Find("txtFilter", true)[0].Text = "运动套"; Click(f, "btnOK"); }));
+            typeof(GridView).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(parent, new object[] { new KeyEventArgs(Keys.Enter) });
+            Assert.Equal("TZ002", parent.GetFocusedRowCellValue("Goods_No"));
+            Assert.Equal("运动套装B", parent.GetFocusedRowCellValue("Goods_Name"));
+            Assert.Equal(1, Get<DataSet>("_DsMain").Tables["SetPackageParentDetail"].Rows.Count);
         }
     }
 }

@@ -48,7 +48,15 @@ namespace DevExpress.XtraGrid
 
         public DataGridView InnerGrid => grid;
         public ViewCollection ViewCollection { get; } = new ViewCollection();
-        public new bool Focused => ContainsFocus;
+        // Focused also while a dialog opened from the grid is up: the grid stays its form's active control.
+        public new bool Focused
+        {
+            get
+            {
+                Form form = FindForm();
+                return ContainsFocus || form != null && form.ActiveControl != null && (form.ActiveControl == this || Contains(form.ActiveControl));
+            }
+        }
 
         public BaseView MainView
         {
