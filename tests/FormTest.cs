@@ -30,9 +30,7 @@ namespace Torvoza.Tests
 
         protected FormTest(string user = "admin")
         {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "db", "schema.sql"))) dir = Path.GetDirectoryName(dir);
-            DbHelper.Execute(File.ReadAllText(Path.Combine(dir, "db", "schema.sql")) + File.ReadAllText(Path.Combine(dir, "db", "seed.sql")));
+            Reload();
             GlobalObject.UserID = user;
             timer.Tick += AnswerDialog;
             timer.Start();
@@ -41,10 +39,18 @@ namespace Torvoza.Tests
             WaitFor(() => Get<SelectControl>("selSupply").DataSource != null);
         }
 
+        /// <summary>Loads db/schema.sql and db/seed.sql again.</summary>
+        public static void Reload()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "db", "schema.sql"))) dir = Path.GetDirectoryName(dir);
+            DbHelper.Execute(File.ReadAllText(Path.Combine(dir, "db", "schema.sql")) + File.ReadAllText(Path.Combine(dir, "db", "seed.sql")));
+        }
+
         public void Dispose()
         {
             answers.Clear();
-            Form.Close();
+            if (!Form.IsDisposed) Form.Close();
             timer.Stop();
             Assert.Empty(answers);
         }
@@ -104,6 +110,19 @@ namespace Torvoza.Tests
         {
             Get<ToolbarManager>("_BarManager").GetBarItem(item).PerformClick();
             Application.DoEvents();
+        }
+
+        /// <summary>Raises a key in a grid view as the keyboard does.</summary>
+        protected static void Key(GridView view, Keys keys)
+        {
+            typeof(GridView).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { new KeyEventArgs(keys) });
+        }
+
+        /// <summary>The first row of a dialog's grid, as text.</summary>
+        protected static string FirstRow(Form dialog)
+        {
+            DataGridView grid = (DataGridView)dialog.Controls.Find("grid", true)[0];
+            return string.Join(" ", grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value)));
         }
 
         protected GridView View(string name)

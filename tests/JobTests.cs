@@ -55,6 +55,7 @@ namespace Torvoza.Tests
             Assert.Equal(3, parent.GetRowCellValue(0, "Quantity"));
             Assert.Equal("TZ001", child.GetFocusedRowCellValue("ParentGoods_No"));
             Assert.Equal(Math.Round((45m * 5 + 60m * 3) / 3, 2), parent.GetRowCellValue(0, "UnitPrice"));
+            Assert.False(Get<DateEdit>("deDate").Properties.ReadOnly);
             Toolbar(ToolbarItems.Save);
             string id = Get<TextEdit>("txtSetPackageID").Text;
             Assert.Equal("SP" + DateTime.Today.ToString("yyyyMMdd") + "001", id);
@@ -140,10 +141,65 @@ namespace Torvoza.Tests
             Application.DoEvents();
             Assert.True(parent.GridControl.Focused);
             Answer(new Action<Form>(f => { f.Controls.Find("txtFilter", true)[0].Text = "运动套"; Click(f, "btnOK"); }));
-            typeof(GridView).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(parent, new object[] { new KeyEventArgs(Keys.Enter) });
+            Key(parent, Keys.Enter);
             Assert.Equal("TZ002", parent.GetFocusedRowCellValue("Goods_No"));
             Assert.Equal("运动套装B", parent.GetFocusedRowCellValue("Goods_Name"));
             Assert.Equal(1, Get<DataSet>("_DsMain").Tables["SetPackageParentDetail"].Rows.Count);
+        }
+
+        [Fact]
+        public void WarehouseLabelAndSupplierListCellShowTheirRecords()
+        {
+            Query();
+            ListRow("SP20260105001");
+            string warehouse = null, supply = null;
+            Answer(new Action<Form>(f => { warehouse = FirstRow(f); Click(f, "btnClose"); }), new Action<Form>(f => { supply = FirstRow(f); Click(f, "btnClose"); }));
+            LinkLabel label = Get<LinkLabel>("linkLabel1");
+            typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(label, new object[] { new LinkLabelLinkClickedEventArgs(label.Links[0]) });
+            DataGridView list = Get<ReportControl>("reportControl1").GridView.GridControl.InnerGrid;
+            MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0);
+            typeof(DataGridView).GetMethod("OnCellMouseClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(list, new object[] { new DataGridViewCellMouseEventArgs(list.Columns["供应商编号"].Index, 0, 1, 1, click) });
+            Assert.StartsWith("W02 副仓", warehouse);
+            Assert.StartsWith("S02 ", supply);
+        }
+
+        [Fact]
+        public void ClosingReleasesTheList()
+        {
+            Query();
+            Assert.NotNull(Form.DataSource);
+            Form.Close();
+            Assert.Null(Form.DataSource);
+        }
+    }
+
+    public class ClerkTests : FormTest
+    {
+        public ClerkTests() : base("clerk")
+        {
+        }
+
+        [Fact]
+        public void ClerkSeesNoApprovalNoPurchasePricesAndCannotEditTheDate()
+        {
+            Assert.Equal(BarItemVisibility.Never, Get<ToolbarManager>("_BarManager").GetBarItem(ToolbarItems.Post).Visibility);
+            Query();
+            ListRow("SP20260105001");
+            Assert.False(View("gvParentGoods").Columns["UnitPrice"].Visible);
+            Assert.False(View("gvChildGoods").Columns["Money"].Visible);
+            Toolbar(ToolbarItems.New);
+            Assert.True(Get<DateEdit>("deDate").Properties.ReadOnly);
+        }
+
+        [Fact]
+        public void EditingNeedsTheRightToTheSlipsWarehouse()
+        {
+            Query();
+            ListRow("SP20260105001");
+            Torvoza.Fgs.Agent.DbHelper.Execute("DELETE FROM UserWarehouse WHERE UserID = 'clerk' AND Warehouse_No = 'W02'");
+            Toolbar(ToolbarItems.Modify);
+            Assert.Equal(FormBill.EditStatus.Browse, Form.CurrentEditStatus);
+            Assert.Contains("W02", Messages.Single());
         }
     }
 }
