@@ -152,11 +152,16 @@ namespace Torvoza.Tests
         }
 
         [Fact]
-        public void DeletingABundleRemovesEachComponentWithItsSizeRows()
+        public void DeletingBundlesRemovesEachComponentWithItsSizeRows()
         {
+            DbHelper.Execute("INSERT INTO SetPackageParentGoods (SetPackageParentGoodsID, SetPackageID, Goods_No, Size_Class, Quantity) VALUES ('X1', 'SP20260105001', 'TZ002', '01', 1);" +
+                "INSERT INTO SetPackageChildGoods (SetPackageChildGoodsID, SetPackageID, ParentGoods_No, Goods_No, Size_Class, Quantity) VALUES ('X2', 'SP20260105001', 'TZ002', 'W001', '01', 1);" +
+                "INSERT INTO SetPackageChildDetail (SetPackageChildGoodsID, SetPackageID, ColorID, `Long`, Quantity, S1) VALUES ('X2', 'SP20260105001', '01', '', 1, 1)");
             Query();
             ListRow("SP20260105001");
             Toolbar(ToolbarItems.Modify);
+            View("gvParentGoods").SelectRow(0);
+            View("gvParentGoods").SelectRow(1);
             Answer("Yes");
             Key(View("gvParentGoods"), Keys.Control | Keys.Delete);
             DataSet ds = Get<DataSet>("_DsMain");
