@@ -33,6 +33,7 @@ namespace Torvoza.Controls
         {
             DisplayZeros = true;
             CustomColumnDisplayText += DevGridView_CustomColumnDisplayText;
+            RowCellStyle += DevGridView_RowCellStyle;
         }
 
         /// <summary>
@@ -75,6 +76,17 @@ namespace Torvoza.Controls
                 DeleteRow(rows[i]);
             }
             if (AfterDeleteRow != null) AfterDeleteRow(rowHandle);
+        }
+
+        /// <summary>
+        /// 可编辑列着色
+        /// </summary>
+        private void DevGridView_RowCellStyle(object sender, RowCellStyleEventArgs e)
+        {
+            if (AllowSetEditColumnColor && OptionsBehavior.Editable && e.Column.OptionsColumn.AllowEdit)
+            {
+                e.Appearance.BackColor = System.Drawing.Color.LightYellow;
+            }
         }
 
         private void DevGridView_CustomColumnDisplayText(object sender, CustomColumnDisplayTextEventArgs e)

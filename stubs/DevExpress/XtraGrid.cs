@@ -324,6 +324,22 @@ namespace DevExpress.XtraGrid.Views.Base
     }
 
     public delegate void RowCellClickEventHandler(object sender, RowCellClickEventArgs e);
+
+    public class RowCellStyleEventArgs : EventArgs
+    {
+        public RowCellStyleEventArgs(int rowHandle, GridColumn column, AppearanceObject appearance)
+        {
+            RowHandle = rowHandle;
+            Column = column;
+            Appearance = appearance;
+        }
+
+        public int RowHandle { get; }
+        public GridColumn Column { get; }
+        public AppearanceObject Appearance { get; }
+    }
+
+    public delegate void RowCellStyleEventHandler(object sender, RowCellStyleEventArgs e);
 }
 
 namespace DevExpress.XtraGrid.Views.Grid
@@ -420,6 +436,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event BaseContainerValidateEditorEventHandler ValidatingEditor;
         public event CustomColumnDisplayTextEventHandler CustomColumnDisplayText;
         public event RowCellClickEventHandler RowCellClick;
+        public event RowCellStyleEventHandler RowCellStyle;
 
         public GridView()
         {
@@ -901,8 +918,10 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             GridColumn c = ColOf(e.ColumnIndex);
             if (c == null || e.RowIndex < 0 || e.RowIndex >= RowCount) return;
-            if (!c.AppearanceCell.BackColor.IsEmpty) e.CellStyle.BackColor = c.AppearanceCell.BackColor;
-            if (!c.AppearanceCell.ForeColor.IsEmpty) e.CellStyle.ForeColor = c.AppearanceCell.ForeColor;
+            AppearanceObject appearance = new AppearanceObject { BackColor = c.AppearanceCell.BackColor, ForeColor = c.AppearanceCell.ForeColor };
+            RowCellStyle?.Invoke(this, new RowCellStyleEventArgs(e.RowIndex, c, appearance));
+            if (!appearance.BackColor.IsEmpty) e.CellStyle.BackColor = appearance.BackColor;
+            if (!appearance.ForeColor.IsEmpty) e.CellStyle.ForeColor = appearance.ForeColor;
             RepositoryItemHyperLinkEdit link = c.ColumnEdit as RepositoryItemHyperLinkEdit;
             if (link != null)
             {
