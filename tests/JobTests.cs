@@ -28,8 +28,9 @@ namespace Torvoza.Tests
         }
 
         [Fact]
-        public void QueryListsSlipsAndFocusShowsTheSlip()
+        public void QueryListsSlipsAndFocusShowsTheSlipInTheUsersLayout()
         {
+            Torvoza.Fgs.Agent.DbHelper.Execute("INSERT INTO GridViewProperty VALUES ('admin', 'SetPackageForm', 'gvParentGoods', 'Quantity', 0, 3, 80)");
             Query();
             ReportControl list = Get<ReportControl>("reportControl1");
             Assert.Equal(2, list.GridView.RowCount);
@@ -41,6 +42,7 @@ namespace Torvoza.Tests
             Assert.Equal("clerk/录入员", Get<ToolbarManager>("_BarManager").GetBarItem(StatusbarItems.StaticOperator).Caption);
             GridView parent = View("gvParentGoods"), child = View("gvChildGoods");
             Assert.Equal("TZ002", parent.GetRowCellValue(0, "Goods_No"));
+            Assert.False(parent.Columns["Quantity"].Visible);
             Assert.Equal(2, child.RowCount);
             Assert.All(Enumerable.Range(0, child.RowCount), i => Assert.Equal("TZ002", child.GetRowCellValue(i, "ParentGoods_No")));
         }

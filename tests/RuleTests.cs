@@ -24,6 +24,9 @@ namespace Torvoza.Tests
         public void SaveRefusesEmptyWarehouseOrSupplierAndZeroOrShortQuantities()
         {
             Toolbar(ToolbarItems.New);
+            Get<DateEdit>("deDate").EditValue = null;
+            Toolbar(ToolbarItems.Save);
+            Get<DateEdit>("deDate").DateTime = DateTime.Today;
             Toolbar(ToolbarItems.Save);
             Header("W02", "");
             Toolbar(ToolbarItems.Save);
@@ -35,7 +38,7 @@ namespace Torvoza.Tests
             Type(View("gvChildGoods"), "Goods_No", "T001");
             Sizes(View("gvChildGoods"), "1");
             Toolbar(ToolbarItems.Save);
-            Assert.Equal(new[] { "仓库为空，不允许保存。", "供应商为空，不允许保存。", "组合商品[TZ001]数量为0,请检查!", "", "", "组合商品[TZ001]数量不应大于子商品的数量,请检查!" }, Messages);
+            Assert.Equal(new[] { "日期 不能为空", "仓库为空，不允许保存。", "供应商为空，不允许保存。", "组合商品[TZ001]数量为0,请检查!", "", "", "组合商品[TZ001]数量不应大于子商品的数量,请检查!" }, Messages);
             Assert.False(Saved);
         }
 

@@ -22,8 +22,8 @@ namespace Torvoza.Core
             {
                 GridColumn column = view.Columns[ConvertService.ConvertToString(row["FieldName"])];
                 if (column == null) continue;
-                column.Visible = ConvertService.ConvertToBool(row["Visible"]);
                 column.VisibleIndex = ConvertService.ConvertToInt(row["VisibleIndex"]);
+                column.Visible = ConvertService.ConvertToBool(row["Visible"]);
                 if (ConvertService.ConvertToInt(row["Width"]) > 0) column.Width = ConvertService.ConvertToInt(row["Width"]);
             }
         }
