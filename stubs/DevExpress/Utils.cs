@@ -35,7 +35,6 @@ namespace DevExpress.Utils
 
     public enum FormatType { None, Numeric, DateTime, Custom }
 
-    public enum DefaultBoolean { Default, True, False }
 
     public class FormatInfo
     {
@@ -46,11 +45,6 @@ namespace DevExpress.Utils
 
         public FormatType FormatType { get; set; }
         public string FormatString { get; set; }
-
-        public string GetDisplayText(object value)
-        {
-            return Format(value, FormatString);
-        }
 
         internal static string Format(object value, string format)
         {

@@ -116,7 +116,6 @@ namespace DevExpress.XtraBars
         public string Text { get => text; set { text = value; Rebuild(); } }
         public BarDockStyle DockStyle { get => dockStyle; set { dockStyle = value; Rebuild(); } }
         public LinksCollection ItemLinks { get; } = new LinksCollection();
-        public ToolStrip Strip => strip ?? Rebuild();
         internal ToolStrip StripOrNull => strip;
 
         public BarManager Manager
@@ -181,7 +180,6 @@ namespace DevExpress.XtraBars
         public Image Glyph { get => glyph; set { glyph = value; Refresh(); } }
         public BarItemVisibility Visibility { get => visibility; set { visibility = value; Refresh(); } }
         public bool Enabled { get => enabled; set { enabled = value; Refresh(); } }
-        public int Id { get; set; }
         public string Name { get; set; }
         public object Tag { get; set; }
         public BorderStyles Border { get; set; }

@@ -552,11 +552,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             });
         }
 
-        public void DeleteSelectedRows()
-        {
-            foreach (DataRow r in GetSelectedRows().Select(GetDataRow).ToList()) DeleteRow(IndexOfRow(r));
-        }
-
         public DataRow GetDataRow(int rowHandle) => view != null && rowHandle >= 0 && rowHandle < view.Count ? view[rowHandle].Row : null;
 
         public DataRow GetFocusedDataRow() => GetDataRow(focusedHandle);
@@ -589,7 +584,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public void SetRowCellValue(int rowHandle, GridColumn column, object value) => SetRowCellValue(rowHandle, column?.FieldName, value);
 
-        public void SetFocusedRowCellValue(string fieldName, object value) => SetRowCellValue(focusedHandle, fieldName, value);
 
         public string GetRowCellDisplayText(int rowHandle, GridColumn column)
             => column == null || GetDataRow(rowHandle) == null ? "" : DisplayText(column, rowHandle, GetRowCellValue(rowHandle, column));
@@ -609,15 +603,6 @@ namespace DevExpress.XtraGrid.Views.Grid
                 if (old != focusedHandle) FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(old, focusedHandle));
                 InitNewRow?.Invoke(this, new InitNewRowEventArgs(focusedHandle));
             });
-        }
-
-        public void RefreshData() => Run(RowsChanged);
-
-        public void PopulateColumns()
-        {
-            Columns.List.Clear();
-            AddMissingColumns();
-            RebuildGridColumns();
         }
 
         protected virtual void OnKeyDown(KeyEventArgs e) => KeyDown?.Invoke(this, e);
