@@ -595,6 +595,8 @@ namespace Torvoza.Eip
                     if (_DsMain.Tables[MAINTABLE].Columns.Contains("ModifyOperator")) _DsMain.Tables[MAINTABLE].Rows[0]["ModifyOperator"] = GlobalObject.UserID;
                 }
             }
+            // As in New: _DsMain is created on the first ShowData.
+            if (_DsMain == null) this.ShowData("");
             this.ShowOperatInfo();
             SetParentGoodsDetailColumnsEdit();
             SetChildGoodsDetailColumnsEdit();
@@ -692,6 +694,7 @@ namespace Torvoza.Eip
             // value such as 0.5 counts as 0 and is rejected.
             foreach (DataRow row in _DsMain.Tables[GOODDETAILTABLE].Rows)
             {
+                if (row.RowState == DataRowState.Deleted) continue;
                 if (!(ConvertService.ConvertToInt(row["Quantity"]) > 0))
                 {
                     BusinessCommon.ShowMessage(
@@ -1855,8 +1858,10 @@ namespace Torvoza.Eip
                     break;
                 case "4":
                     DataTable dtGoodsInfo = Torvoza.Fgs.Agent.Goods.Select(goodsNo, null, "WholeSalePrice");
-                    // Unlike cases 1 and 2, an empty goods result is not guarded and throws here.
-                    price = ConvertService.ConvertToDecimal(dtGoodsInfo.Rows[0]["WholeSalePrice"]);   //吊牌价
+                    if (dtGoodsInfo != null && dtGoodsInfo.Rows.Count > 0)
+                    {
+                        price = ConvertService.ConvertToDecimal(dtGoodsInfo.Rows[0]["WholeSalePrice"]);   //吊牌价
+                    }
                     break;
                 default:
                     break;

@@ -149,13 +149,14 @@ namespace Torvoza.Tests
             throw new ArgumentException(id);
         }
 
-        /// <summary>Types a value into a grid cell as a user does: open the editor, type, post.</summary>
-        protected void Type(GridView view, string field, string text)
+        /// <summary>Types a value into a grid cell as a user does: open the editor, type, post (or end the edit only, as Tab does).</summary>
+        protected void Type(GridView view, string field, string text, bool post = true)
         {
             view.FocusedColumn = view.Columns[field];
             view.ShowEditor();
             view.GridControl.InnerGrid.EditingControl.Text = text;
-            view.PostEditor();
+            if (post) view.PostEditor();
+            else view.GridControl.InnerGrid.EndEdit();
             Application.DoEvents();
         }
 

@@ -45,6 +45,11 @@ namespace Torvoza.Tests
             Assert.False(parent.Columns["Quantity"].Visible);
             Assert.Equal(2, child.RowCount);
             Assert.All(Enumerable.Range(0, child.RowCount), i => Assert.Equal("TZ002", child.GetRowCellValue(i, "ParentGoods_No")));
+            Form.Controls.Find("txtWarehouse_No", true)[0].Text = "W01";
+            Query();
+            Assert.Equal("", Get<TextEdit>("txtSetPackageID").Text);
+            Assert.Equal("", Get<SelectControl>("selWarehouse_No").Text);
+            Assert.False(Get<CheckEdit>("chkPosted").Checked);
         }
 
         [Fact]
@@ -58,13 +63,22 @@ namespace Torvoza.Tests
             Assert.Equal("TZ001", child.GetFocusedRowCellValue("ParentGoods_No"));
             Assert.Equal(Math.Round((45m * 5 + 60m * 3) / 3, 2), parent.GetRowCellValue(0, "UnitPrice"));
             Assert.False(Get<DateEdit>("deDate").Properties.ReadOnly);
+            Key(parent, Keys.Down);
+            Type(parent, "Goods_No", "TZ002");
+            Key(child, Keys.Enter);
+            Key(child, Keys.Down);
+            Type(child, "Goods_No", "W001");
+            Sizes(child, "1");
+            Sizes(parent, "1");
             Toolbar(ToolbarItems.Save);
             string id = Get<TextEdit>("txtSetPackageID").Text;
+            Assert.Equal(3L, Scalar("SELECT COUNT(*) FROM SetPackageChildGoods WHERE SetPackageID = @p0", id));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM SetPackageChildGoods WHERE SetPackageID = @p0 AND ParentGoods_No = 'TZ002'", id));
             Assert.Equal("SP" + DateTime.Today.ToString("yyyyMMdd") + "001", id);
             Assert.Equal(5m, Convert.ToDecimal(Scalar("SELECT SUM(Quantity) FROM SetPackageChildDetail WHERE SetPackageID = @p0 AND SetPackageChildGoodsID IN (SELECT SetPackageChildGoodsID FROM SetPackageChildGoods WHERE Goods_No = 'T001')", id)));
             Assert.Equal(id, Get<ReportControl>("reportControl1").GridView.GetFocusedRowCellValue("单号"));
             Assert.Equal(DateTime.Today, Get<ReportControl>("reportControl1").GridView.GetFocusedRowCellValue("日期"));
-            Assert.Equal(3, Messages.Count);
+            Assert.Equal(5, Messages.Count);
         }
 
         [Fact]

@@ -32,7 +32,7 @@ namespace Torvoza.Tests
             Toolbar(ToolbarItems.Save);
             Header("W02", "S02");
             GridView parent = View("gvParentGoods");
-            Type(parent, "Goods_No", "TZ001");
+            Type(parent, "Goods_No", "TZ001", false);
             Toolbar(ToolbarItems.Save);
             Sizes(parent, "1\t1");
             Type(View("gvChildGoods"), "Goods_No", "T001");
@@ -170,6 +170,8 @@ namespace Torvoza.Tests
             DataSet ds = Get<DataSet>("_DsMain");
             Assert.Empty(ds.Tables["SetPackageChildGoods"].Select());
             Assert.Empty(ds.Tables["SetPackageChildDetail"].Select());
+            Toolbar(ToolbarItems.Save);
+            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM SetPackageChildDetail WHERE SetPackageID = 'SP20260105001'"));
         }
 
         [Fact]
@@ -201,6 +203,7 @@ namespace Torvoza.Tests
                 Assert.Equal(option == "1" ? 25m : option == "2" ? 40m : 0m, Call("GetPrice", "T001"));
             }
             DbHelper.Execute("UPDATE Options SET OptionValue = '4' WHERE OptionName = 'GetPurchasePriceType'");
+            Assert.Equal(0m, Call("GetPrice", "ZZ999"));
             NewSlip("W02", "S02", "TZ001", "1\t1", "T001", "1\t1", "K001", "1\t1");
             GridView parent = View("gvParentGoods");
             Assert.Equal(0.53m, parent.GetRowCellValue(0, "Discount"));
@@ -215,7 +218,8 @@ namespace Torvoza.Tests
         public void DataLayerApprovesOnceAndRefusesChangingApprovedSlips()
         {
             SetPackage.Post("SP20260105001", "admin");
-            Assert.Throws<Exception>(() => SetPackage.Post("SP20260105001", "admin"));
+            SetPackage.Post("SP20260105001", "admin");
+            SetPackage.Post("", "admin");
             Assert.Throws<Exception>(() => SetPackage.DeleteByID("SP20260105001", "admin"));
             Assert.Equal(3, Stock("W02", "TZ001"));
             DataSet ds = SetPackage.SelectByID("SP20260105001");

@@ -191,7 +191,7 @@ namespace Torvoza.Fgs.Agent
         }
 
         /// <summary>
-        /// 审核（一个事务）：置审核标志；单据仓库库存减子商品尺码数量，加组合商品尺码数量
+        /// 审核（一个事务）：置审核标志；单据仓库库存减子商品尺码数量，加组合商品尺码数量；单据不存在或已审核时不做任何事
         /// </summary>
         public static void Post(string id, string user)
         {
@@ -199,12 +199,10 @@ namespace Torvoza.Fgs.Agent
             using (MySqlConnection connection = DbHelper.Open())
             using (MySqlTransaction transaction = connection.BeginTransaction())
             {
-                DataRow head = LockUnposted(connection, transaction, billID, "重复审核");
-                if (head == null)
-                {
-                    throw new Exception(string.Format("单据[{0}]不存在，不能审核", billID));
-                }
-                string warehouseNo = ConvertService.ConvertToString(head["Warehouse_No"]);
+                DataTable head = DbHelper.Fill(DbHelper.Command(connection, transaction,
+                    "SELECT Warehouse_No FROM SetPackage WHERE SetPackageID = @p0 AND NOT Posted FOR UPDATE", billID));
+                if (head.Rows.Count == 0) return;
+                string warehouseNo = ConvertService.ConvertToString(head.Rows[0]["Warehouse_No"]);
                 DbHelper.Command(connection, transaction,
                     "UPDATE SetPackage SET Posted = 1, PostUser = @p1, PostedDate = NOW() WHERE SetPackageID = @p0", billID, user).ExecuteNonQuery();
                 MoveStock(connection, transaction, billID, warehouseNo, "SetPackageChildGoods", "SetPackageChildDetail", "SetPackageChildGoodsID", "-");

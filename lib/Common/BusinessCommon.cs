@@ -251,7 +251,7 @@ namespace Torvoza.Common
         /// <summary>空货号单元格上按回车：调用所在窗体的 EnterToGetGoodsIDNew 选择货品</summary>
         public static void BillGoodsDetailKeyDown(GridView view, KeyEventArgs e)
         {
-            if (e.KeyCode != Keys.Enter || view.FocusedColumn == null || view.FocusedColumn.FieldName != "Goods_No"
+            if (e.KeyCode != Keys.Enter || view.GetFocusedDataRow() == null || view.FocusedColumn == null || view.FocusedColumn.FieldName != "Goods_No"
                 || !view.OptionsBehavior.Editable || view.OptionsBehavior.ReadOnly
                 || ConvertService.ConvertToString(view.EditingValue).Trim() != ""
                 || ConvertService.ConvertToString(view.GetFocusedRowCellValue("Goods_No")).Trim() != "") return;

@@ -29,7 +29,7 @@ namespace Torvoza.Common
                 if (e.Control && e.KeyCode == Keys.V && AllowPaste && AllowEdit)
                 {
                     PasteText(Clipboard.GetText());
-                    e.Handled = true;
+                    e.Handled = e.SuppressKeyPress = true;
                 }
             };
             Controls.Add(grid);

@@ -13,7 +13,7 @@ namespace Torvoza.Controls
     }
 
     /// <summary>
-    /// 单据明细表格：最后一行按下箭头新增行，Ctrl+Delete 删除选中行，0 可不显示
+    /// 单据明细表格：最后一行（或无行时）按下箭头新增行，Ctrl+Delete 删除选中行，0 可不显示
     /// </summary>
     public class DevGridView : GridView
     {
@@ -48,7 +48,7 @@ namespace Torvoza.Controls
         {
             base.OnKeyDown(e);
             if (e.Handled || !OptionsBehavior.Editable) return;
-            if (e.KeyCode == Keys.Down && AllowAddRow && IsLastRow)
+            if (e.KeyCode == Keys.Down && AllowAddRow && (IsLastRow || RowCount == 0))
             {
                 UpdateCurrentRow();
                 NewRow();

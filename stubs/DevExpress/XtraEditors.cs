@@ -313,7 +313,7 @@ namespace DevExpress.XtraEditors
             foreach (Binding b in DataBindings)
             {
                 IBindingList list = (b.BindingManagerBase as CurrencyManager)?.List as IBindingList;
-                if (b.PropertyName != "EditValue" || list == null) continue;
+                if (list == null) continue;
                 list.ListChanged -= OnBoundListChanged;
                 list.ListChanged += OnBoundListChanged;
             }
@@ -325,7 +325,9 @@ namespace DevExpress.XtraEditors
             {
                 PropertyDescriptor pd = BoundProperty(b);
                 object v = pd == null ? null : pd.GetValue(b.BindingManagerBase.Current);
-                if (pd != null && !(IsEmpty(v) && IsEmpty(editValue)) && !Equals(v, editValue)) EditValue = v;
+                // A list with no row leaves the bound property empty, as WinForms binding does on .NET.
+                if (b.BindingManagerBase != null && b.BindingManagerBase.Count == 0) TypeDescriptor.GetProperties(this)[b.PropertyName]?.SetValue(this, null);
+                else if (pd != null && !(IsEmpty(v) && IsEmpty(editValue)) && !Equals(v, editValue)) EditValue = v;
             }
         }
 

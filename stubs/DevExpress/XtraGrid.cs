@@ -948,18 +948,24 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (!modified) return;
             BaseContainerValidateEditorEventArgs args = new BaseContainerValidateEditorEventArgs(formatted is bool ? formatted : text);
             inValidate = true;
-            Run(() =>
+            try
             {
-                editingValue = args.Value;
-                ValidatingEditor?.Invoke(this, args);
-                if (hideRequested) return;
-                DataColumn dc = DataColumnOf(editColumn);
-                if (args.Valid && !Safe(() => editValue = dc == null ? args.Value : BaseEdit.ToType(args.Value, dc.DataType))) args.Valid = false;
-                e.Cancel = !args.Valid;
-                grid.Rows[e.RowIndex].Cells[e.ColumnIndex].ErrorText = args.Valid ? "" : string.IsNullOrEmpty(args.ErrorText) ? "Invalid value" : args.ErrorText;
-                pushValue = args.Valid;
-            }, true);
-            inValidate = hideRequested = false;
+                Run(() =>
+                {
+                    editingValue = args.Value;
+                    ValidatingEditor?.Invoke(this, args);
+                    if (hideRequested) return;
+                    DataColumn dc = DataColumnOf(editColumn);
+                    if (args.Valid && !Safe(() => editValue = dc == null ? args.Value : BaseEdit.ToType(args.Value, dc.DataType))) args.Valid = false;
+                    e.Cancel = !args.Valid;
+                    grid.Rows[e.RowIndex].Cells[e.ColumnIndex].ErrorText = args.Valid ? "" : string.IsNullOrEmpty(args.ErrorText) ? "Invalid value" : args.ErrorText;
+                    pushValue = args.Valid;
+                }, true);
+            }
+            finally
+            {
+                inValidate = hideRequested = false;
+            }
         }
 
         private void OnCellValuePushed(object sender, DataGridViewCellValueEventArgs e)
@@ -972,6 +978,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 posted = Safe(() => drv.Row[editColumn.FieldName] = editValue);
                 if (posted) CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(IndexOfRow(drv.Row), editColumn, editValue));
+                // A typed value posts a new row; the row then counts as newly focused, as a posted new row does.
+                if (posted && pendingNew != null && pendingNew.Row == drv.Row && CommitPending()) FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(focusedHandle, focusedHandle));
             }, true);
             inPush = false;
         }
