@@ -65,6 +65,7 @@ namespace Torvoza.Tests
             Assert.False(Get<DateEdit>("deDate").Properties.ReadOnly);
             Key(parent, Keys.Down);
             Type(parent, "Goods_No", "TZ002");
+            child.FocusedColumn = child.Columns["Goods_No"];
             Key(child, Keys.Enter);
             Key(child, Keys.Down);
             Type(child, "Goods_No", "W001");
