@@ -421,7 +421,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         private GridColumn focusedColumn;
         private DataRowView pendingNew;
         private int busy, suppress;
-        private bool syncPending, inValidate, inPush, hideRequested, modified, pushValue, posted;
+        private bool syncPending, inValidate, inPush, hideRequested, modified, pushValue;
         private string editStartText;
         private object editingValue, editValue;
         private DataRowView editRow;
@@ -488,12 +488,8 @@ namespace DevExpress.XtraGrid.Views.Grid
             }
         }
 
-        public void PostEditor()
-        {
-            bool wasEditing = IsEditing && !inValidate && !inPush;
-            posted = false;
-            if (EndEdit() && wasEditing && posted) Run(() => CommitPending());
-        }
+        // A typed new row is posted as its value is pushed (OnCellValuePushed).
+        public void PostEditor() => EndEdit();
 
         public bool UpdateCurrentRow()
         {
@@ -976,7 +972,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             inPush = true;
             Run(() =>
             {
-                posted = Safe(() => drv.Row[editColumn.FieldName] = editValue);
+                bool posted = Safe(() => drv.Row[editColumn.FieldName] = editValue);
                 if (posted) CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(IndexOfRow(drv.Row), editColumn, editValue));
                 // A typed value posts a new row; the row then counts as newly focused, as a posted new row does.
                 if (posted && pendingNew != null && pendingNew.Row == drv.Row && CommitPending()) FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(focusedHandle, focusedHandle));
