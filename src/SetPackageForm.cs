@@ -1523,9 +1523,9 @@ namespace Torvoza.Eip
 
             if (dgParentGoods.Focused)
             {
-                // Removes the row after the focused one. It is assumed to be the blank entry row
-                // the picker created.
-                gvParentGoods.DeleteRow(gvParentGoods.FocusedRowHandle + 1);
+                // Removes the row after the focused one only when it is a blank entry row (empty 货号).
+                if (ConvertService.ConvertToString(gvParentGoods.GetRowCellValue(gvParentGoods.FocusedRowHandle + 1, "Goods_No")).Trim() == "")
+                    gvParentGoods.DeleteRow(gvParentGoods.FocusedRowHandle + 1);
 
                 //检查是否重复选择
                 DataTable table = _DsMain.Tables[GOODDETAILTABLE].Copy();
@@ -1557,7 +1557,8 @@ namespace Torvoza.Eip
             }
             else if (dgChildGoods.Focused)
             {
-                gvChildGoods.DeleteRow(gvChildGoods.FocusedRowHandle + 1);
+                if (ConvertService.ConvertToString(gvChildGoods.GetRowCellValue(gvChildGoods.FocusedRowHandle + 1, "Goods_No")).Trim() == "")
+                    gvChildGoods.DeleteRow(gvChildGoods.FocusedRowHandle + 1);
 
                 DataRow currentDataRow = gvParentGoods.GetFocusedDataRow();
                 string parentGoodsNo = ConvertService.ConvertToString(currentDataRow["Goods_No"]);

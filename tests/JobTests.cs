@@ -162,6 +162,14 @@ namespace Torvoza.Tests
             Assert.Equal("TZ002", parent.GetFocusedRowCellValue("Goods_No"));
             Assert.Equal("运动套装B", parent.GetFocusedRowCellValue("Goods_Name"));
             Assert.Equal(1, Get<DataSet>("_DsMain").Tables["SetPackageParentDetail"].Rows.Count);
+            // A blank row above TZ001: the picker fills it and keeps TZ001.
+            Key(parent, Keys.Down);
+            Key(parent, Keys.Down);
+            Type(parent, "Goods_No", "TZ001");
+            parent.FocusedRowHandle = 1;
+            Answer(new Action<Form>(f => { f.Controls.Find("txtFilter", true)[0].Text = "休闲短裤"; Click(f, "btnOK"); }));
+            Key(parent, Keys.Enter);
+            Assert.Equal("TZ002 K001 TZ001", string.Join(" ", Enumerable.Range(0, parent.RowCount).Select(i => parent.GetRowCellValue(i, "Goods_No"))));
         }
 
         [Fact]
