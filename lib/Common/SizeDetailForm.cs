@@ -24,14 +24,6 @@ namespace Torvoza.Common
             grid.BackgroundColor = SystemColors.Window;
             grid.CellValidating += grid_CellValidating;
             grid.CellValueChanged += delegate(object sender, DataGridViewCellEventArgs e) { if (IsSizeCell(e.RowIndex, e.ColumnIndex)) UpdateTotal(e.RowIndex); };
-            grid.KeyDown += delegate(object sender, KeyEventArgs e)
-            {
-                if (e.Control && e.KeyCode == Keys.V && AllowPaste && AllowEdit)
-                {
-                    PasteText(Clipboard.GetText());
-                    e.Handled = e.SuppressKeyPress = true;
-                }
-            };
             Controls.Add(grid);
             SimpleButton[] buttons = GridViewerForm.AddButtons(this, "btnOK", BusinessCommon.Text("OK", "确定"), DialogResult.None,
                                                                "btnCancel", BusinessCommon.Text("Cancel", "取消"), DialogResult.Cancel);
@@ -137,6 +129,17 @@ namespace Torvoza.Common
         }
 
         /// <summary>从当前单元格起粘贴制表符分隔的数量，每行文字对应一个颜色行（跳过库存行）</summary>
+        // Ctrl+V here, before the grid: the grid would begin editing the current cell with it.
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            if (keyData == (Keys.Control | Keys.V) && AllowPaste && AllowEdit)
+            {
+                PasteText(Clipboard.GetText());
+                return true;
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
         public void PasteText(string text)
         {
             if (!AllowPaste || !AllowEdit || grid.CurrentCell == null || String.IsNullOrEmpty(text)) return;

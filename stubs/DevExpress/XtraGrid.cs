@@ -99,6 +99,13 @@ namespace DevExpress.XtraGrid
 
             public GridDataGridView(GridControl owner) => this.owner = owner;
 
+            // A click gives the grid the keyboard, also when it changes no cell (Mono focuses only on a cell change).
+            protected override void OnMouseDown(MouseEventArgs e)
+            {
+                if (!Focused) Focus();
+                base.OnMouseDown(e);
+            }
+
             protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
                 => (owner.MainView as GridView)?.ProcessGridKey(keyData) == true || base.ProcessCmdKey(ref msg, keyData);
         }
