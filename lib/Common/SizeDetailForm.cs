@@ -128,7 +128,6 @@ namespace Torvoza.Common
             grid.Rows[e.RowIndex].ErrorText = e.Cancel ? BusinessCommon.Text("QuantityMustBeInteger", "数量必须是非负整数") : "";
         }
 
-        /// <summary>从当前单元格起粘贴制表符分隔的数量，每行文字对应一个颜色行（跳过库存行）</summary>
         // Ctrl+V here, before the grid: the grid would begin editing the current cell with it.
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
@@ -140,6 +139,7 @@ namespace Torvoza.Common
             return base.ProcessCmdKey(ref msg, keyData);
         }
 
+        /// <summary>从当前单元格起粘贴制表符分隔的数量，每行文字对应一个颜色行（跳过库存行）</summary>
         public void PasteText(string text)
         {
             if (!AllowPaste || !AllowEdit || grid.CurrentCell == null || String.IsNullOrEmpty(text)) return;
