@@ -142,7 +142,7 @@ namespace Torvoza.Common
         /// <summary>从当前单元格起粘贴制表符分隔的数量，每行文字对应一个颜色行（跳过库存行）</summary>
         public void PasteText(string text)
         {
-            if (!AllowPaste || !AllowEdit || grid.CurrentCell == null || String.IsNullOrEmpty(text)) return;
+            if (!AllowPaste || !AllowEdit || grid.CurrentCell == null || String.IsNullOrEmpty(text) || !grid.EndEdit()) return;
             int rowIndex = grid.CurrentCell.RowIndex;
             int columnIndex = Math.Max(1, grid.CurrentCell.ColumnIndex);
             foreach (string line in text.Replace("\r\n", "\n").TrimEnd('\n').Split('\n'))
