@@ -139,7 +139,17 @@ namespace Torvoza.Tests
             Assert.Equal(2, View("gvChildGoods").GetFocusedRowCellValue("Quantity"));
             Assert.True(readOnly);
             Toolbar(ToolbarItems.Modify);
-            Answer(new Action<Form>(f => { dialog = f; f.GetType().GetMethod("PasteText").Invoke(f, new object[] { "1\t2\t3" }); Click(f, "btnOK"); }));
+            // Pasted while black's S cell is being edited with 9 typed in it.
+            Answer(new Action<Form>(f =>
+            {
+                dialog = f;
+                DataGridView grid = (DataGridView)f.Controls.Find("grid", true)[0];
+                grid.CurrentCell = grid[1, 0];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "9";
+                f.GetType().GetMethod("PasteText").Invoke(f, new object[] { "1\t2\t3" });
+                Click(f, "btnOK");
+            }));
             DoubleClickQuantity(View("gvChildGoods"));
             Assert.NotNull(((Torvoza.Common.SizeDetailForm)dialog).UsableStockTable);
             Assert.Equal(6, View("gvChildGoods").GetFocusedRowCellValue("Quantity"));
@@ -158,8 +168,10 @@ namespace Torvoza.Tests
             Application.DoEvents();
             Assert.True(parent.GridControl.Focused);
             Answer(new Action<Form>(f => { f.Controls.Find("txtFilter", true)[0].Text = "运动套"; Click(f, "btnOK"); }));
+            parent.ShowEditor();
             Key(parent, Keys.Enter);
             Assert.Equal("TZ002", parent.GetFocusedRowCellValue("Goods_No"));
+            Assert.Equal("TZ002", parent.GridControl.InnerGrid.EditingControl.Text);
             Assert.Equal("运动套装B", parent.GetFocusedRowCellValue("Goods_Name"));
             Assert.Equal(1, Get<DataSet>("_DsMain").Tables["SetPackageParentDetail"].Rows.Count);
             // A blank row above TZ001: the picker fills it and keeps TZ001.

@@ -643,6 +643,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 if (view != null && view.Table == table) return;
                 if (view != null) view.ListChanged -= OnListChanged;
+                if (view != null) view.Table.ColumnChanged -= OnColumnChanged;
                 if (pendingNew != null && pendingNew.IsNew) pendingNew.CancelEdit();
                 pendingNew = null;
                 view = table == null ? null : new DataView(table);
@@ -650,6 +651,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 if (src != null && filter.Length == 0) filter = src.RowFilter;
                 ApplyFilter();
                 view.ListChanged += OnListChanged;
+                table.ColumnChanged += OnColumnChanged;
             });
             Run(() =>
             {
@@ -803,6 +805,16 @@ namespace DevExpress.XtraGrid.Views.Grid
                 grid?.Invalidate();
                 UpdateFooter();
             }, inValidate || inPush || suppress > 0);
+        }
+
+        // An open editor shows a value that code writes to its cell, also in a new row, of which the DataView tells nothing;
+        // text a user typed over the old value stays.
+        private void OnColumnChanged(object sender, DataColumnChangeEventArgs e)
+        {
+            if (inValidate || inPush || !IsEditing || editRow == null || e.Row != editRow.Row || e.Column.ColumnName != editColumn.FieldName) return;
+            string text = FormatInfo.Format(e.Row[e.Column], null);
+            if (grid.EditingControl != null && grid.EditingControl.Text == editStartText) grid.EditingControl.Text = text;
+            editStartText = text;
         }
 
         private void RowsChanged()
