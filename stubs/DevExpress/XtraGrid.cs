@@ -642,8 +642,11 @@ namespace DevExpress.XtraGrid.Views.Grid
             Run(() =>
             {
                 if (view != null && view.Table == table) return;
-                if (view != null) view.ListChanged -= OnListChanged;
-                if (view != null) view.Table.ColumnChanged -= OnColumnChanged;
+                if (view != null)
+                {
+                    view.ListChanged -= OnListChanged;
+                    view.Table.ColumnChanged -= OnColumnChanged;
+                }
                 if (pendingNew != null && pendingNew.IsNew) pendingNew.CancelEdit();
                 pendingNew = null;
                 view = table == null ? null : new DataView(table);
@@ -812,7 +815,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         private void OnColumnChanged(object sender, DataColumnChangeEventArgs e)
         {
             if (inValidate || inPush || !IsEditing || editRow == null || e.Row != editRow.Row || e.Column.ColumnName != editColumn.FieldName) return;
-            string text = FormatInfo.Format(e.Row[e.Column], null);
+            string text = EditText(grid.CurrentCell.ColumnIndex, e.Row[e.Column]);
             if (grid.EditingControl != null && grid.EditingControl.Text == editStartText) grid.EditingControl.Text = text;
             editStartText = text;
         }
@@ -940,9 +943,11 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (e.Cancel) return;
             editRow = view[e.RowIndex];
             editColumn = c;
-            object v = GetRowCellValue(e.RowIndex, c);
-            editStartText = IsCheckColumn(e.ColumnIndex) ? (v is bool && (bool)v).ToString() : FormatInfo.Format(v, null);
+            editStartText = EditText(e.ColumnIndex, GetRowCellValue(e.RowIndex, c));
         }
+
+        // The text an editor starts with for a cell value, against which a typed change is told.
+        private string EditText(int columnIndex, object v) => IsCheckColumn(columnIndex) ? (v is bool && (bool)v).ToString() : FormatInfo.Format(v, null);
 
         private void OnEditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
         {
