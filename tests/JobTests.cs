@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
@@ -182,6 +183,16 @@ namespace Torvoza.Tests
             Answer(new Action<Form>(f => { f.Controls.Find("txtFilter", true)[0].Text = "休闲短裤"; Click(f, "btnOK"); }));
             Key(parent, Keys.Enter);
             Assert.Equal("TZ002 K001 TZ001", string.Join(" ", Enumerable.Range(0, parent.RowCount).Select(i => parent.GetRowCellValue(i, "Goods_No"))));
+            // A pick into a new row, of which the DataView tells nothing, is drawn at once.
+            parent.FocusedRowHandle = 2;
+            Key(parent, Keys.Down);
+            DataGridView inner = parent.GridControl.InnerGrid;
+            Rectangle drawn = Rectangle.Empty;
+            inner.Invalidated += (s, e) => { if (Equals(parent.GetRowCellValue(3, "Goods_Name"), "运动袜")) drawn = Rectangle.Union(drawn, e.InvalidRect); };
+            Answer(new Action<Form>(f => { f.Controls.Find("txtFilter", true)[0].Text = "运动袜"; Click(f, "btnOK"); }));
+            Key(parent, Keys.Enter);
+            Assert.Equal("W001", parent.GetRowCellValue(3, "Goods_No"));
+            Assert.True(drawn.Contains(inner.GetCellDisplayRectangle(inner.Columns["Goods_Name"].Index, 3, false)));
         }
 
         [Fact]

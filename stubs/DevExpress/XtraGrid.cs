@@ -810,10 +810,11 @@ namespace DevExpress.XtraGrid.Views.Grid
             }, inValidate || inPush || suppress > 0);
         }
 
-        // An open editor shows a value that code writes to its cell, also in a new row, of which the DataView tells nothing;
-        // text a user typed over the old value stays.
+        // A value that code writes is drawn at once, also in a new row, of which the DataView tells nothing; an open editor
+        // on its cell shows it too, while text a user typed over the old value stays.
         private void OnColumnChanged(object sender, DataColumnChangeEventArgs e)
         {
+            grid?.Invalidate();
             if (inValidate || inPush || !IsEditing || editRow == null || e.Row != editRow.Row || e.Column.ColumnName != editColumn.FieldName) return;
             string text = EditText(grid.CurrentCell.ColumnIndex, e.Row[e.Column]);
             if (grid.EditingControl != null && grid.EditingControl.Text == editStartText) grid.EditingControl.Text = text;
