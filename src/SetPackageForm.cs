@@ -195,7 +195,7 @@ namespace Torvoza.Eip
                 return false;
             }
 
-            if (!CheckStock(true, billID))     //审核前检查库存数据
+            if (!CheckStock(true, billID, isBatch))     //审核前检查库存数据
             {
                 return false;
             }
@@ -289,8 +289,9 @@ namespace Torvoza.Eip
                                 continue;
                             }
 
-                            // isBatch = true suppresses the stock-date prompt for each slip, so
-                            // failures are only gathered into the failure list.
+                            // isBatch = true suppresses the stock-date prompt and the stock
+                            // shortage list for each slip, so failures are only gathered into the
+                            // failure list.
                             if (!CheckBeforePost(billID, BillDate, warehouse_no, true))
                             {
                                 var newDataRow = failTable.NewRow();
@@ -425,12 +426,18 @@ namespace Torvoza.Eip
             Reset();
         }
 
-        private Dictionary<Regent.Common.AuthenticationType, String[]> BuildDictionary()
+        private Dictionary<Regent.Common.AuthenticationType, String[]> BuildDictionary(DataTable selectedData = null)
         {
             Dictionary<Regent.Common.AuthenticationType, String[]> dictionary = new Dictionary<Regent.Common.AuthenticationType, String[]>();
             String[] list1 = new String[2]{ this.selWarehouse_No.Value,
                                                 ""
                                           };
+            // Checked list rows are checked against their own slips' warehouses.
+            if (GenericCommon.IsHasRow(selectedData))
+            {
+                list1 = new String[selectedData.Rows.Count];
+                for (int i = 0; i < list1.Length; i++) list1[i] = ConvertService.ConvertToString(selectedData.Rows[i]["仓库编号"]);
+            }
 
             dictionary.Add(Regent.Common.AuthenticationType.Warehouse, list1); //库存仓库            
 
@@ -466,7 +473,7 @@ namespace Torvoza.Eip
                         return;
                     }
 
-                    if (!Utility.IsHasRightByEdit(BuildDictionary(), GlobalObject.UserID)) return;
+                    if (!Utility.IsHasRightByEdit(BuildDictionary(selectedData), GlobalObject.UserID)) return;
 
                     // The log entry is written before the delete. It is recorded even if
                     // DeleteByID throws.
@@ -481,9 +488,9 @@ namespace Torvoza.Eip
                 if (XtraMessageBox.Show("请确认是否批量删除", LanguageManager.GetLanguage("Common", "Message"), MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
                 {
                     #region 批量删除
-                    // The right is checked once, against the form's current warehouse, and not for
-                    // each slip in the batch.
-                    if (!Utility.IsHasRightByEdit(BuildDictionary(), GlobalObject.UserID)) return;
+                    // The right is checked once, before any deletion, against each checked slip's
+                    // warehouse.
+                    if (!Utility.IsHasRightByEdit(BuildDictionary(selectedData), GlobalObject.UserID)) return;
 
                     FormWaiting formWaiting = null;
                     try
@@ -1878,7 +1885,7 @@ namespace Torvoza.Eip
         /// how batch approval checks each slip. Returns true when the warehouse does not enforce
         /// stock checks.
         /// </summary>
-        public bool CheckStock(bool IsPost, string billID)          //保存或审核时检查库存
+        public bool CheckStock(bool IsPost, string billID, bool isBatch = false)          //保存或审核时检查库存
         {
             DataSet dsMain = _DsMain;
             string Warehouse_No = this.selWarehouse_No.Value;
@@ -1914,7 +1921,7 @@ namespace Torvoza.Eip
                     if (result != null) dtStock = result.Tables[0];
                 }
                 if (!this.CheckStock(dtStock, dsMain.Tables["SetPackageChildGoods"], dsMain.Tables["SetPackageChildDetail"],
-                    "SetPackageChildGoodsID", IsPost, false, Warehouse_No))
+                    "SetPackageChildGoodsID", IsPost, isBatch, Warehouse_No))
                 {
                     return false;
                 }
@@ -1975,6 +1982,7 @@ namespace Torvoza.Eip
             string goods_Name = "";
             string condition = "";
             bool AddTable = false;
+            List<DataRow> enoughRows = new List<DataRow>();
             string Sum = "";
             table.Columns.Add("Goods_No", typeof(string));
             table.Columns.Add("Goods_Name", typeof(string));
@@ -2074,22 +2082,25 @@ namespace Torvoza.Eip
                             row["库存数$S" + i.ToString()] = drstock["S" + i.ToString()];
                             // A single short size is enough to keep the whole colour/length row in
                             // the result.
-                            if (ConvertService.ConvertToInt(drstock["S" + i.ToString()]) < ConvertService.ConvertToInt(drSize["S" + i.ToString()]))
+                            if (ConvertService.ConvertToInt(drstock["S" + i.ToString()]) < ConvertService.ConvertToInt(row["当前数量$S" + i.ToString()]))
                             {
-                                // AddTable is reset for each size row, so only this row's own
-                                // shortage decides whether it is added.
+                                // AddTable is reset for each size row and compares the quantities
+                                // summed so far, so duplicates that are short together count.
                                 AddTable = true;
                             }
 
                         }
                     }
                     // A row that is already in the table is updated in place and must not be added
-                    // a second time. A new row is added only when it is short.
-                    if (temprows.Length == 0 & AddTable == true)
+                    // a second time. A new row is added even when not short, so that later size
+                    // rows of the same goods, colour and length add to it; it is removed at the end
+                    // unless the summed quantities turn out short.
+                    if (temprows.Length == 0)
                     {
                         table.Rows.Add(row);
-                        AddTable = false;
+                        if (AddTable == false) enoughRows.Add(row);
                     }
+                    else if (AddTable == true) enoughRows.Remove(row);
                 }
                 else
                 {
@@ -2102,6 +2113,7 @@ namespace Torvoza.Eip
                 }
                 #endregion
             }
+            foreach (DataRow enoughRow in enoughRows) table.Rows.Remove(enoughRow);
             return ds;
         }
         #endregion

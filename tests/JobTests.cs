@@ -242,12 +242,19 @@ namespace Torvoza.Tests
         [Fact]
         public void EditingNeedsTheRightToTheSlipsWarehouse()
         {
+            Torvoza.Fgs.Agent.DbHelper.Execute("UPDATE SetPackage SET Posted = 0, Warehouse_No = 'W01' WHERE SetPackageID = 'SP20260106001'");
             Query();
-            ListRow("SP20260105001");
+            ListRow("SP20260106001", true);
+            ListRow("SP20260105001", true);
+            Torvoza.Fgs.Agent.DbHelper.Execute("DELETE FROM UserWarehouse WHERE UserID = 'clerk' AND Warehouse_No = 'W01'");
+            Answer("Yes");
+            Toolbar(ToolbarItems.Delete);
+            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM SetPackage"));
             Torvoza.Fgs.Agent.DbHelper.Execute("DELETE FROM UserWarehouse WHERE UserID = 'clerk' AND Warehouse_No = 'W02'");
             Toolbar(ToolbarItems.Modify);
             Assert.Equal(FormBill.EditStatus.Browse, Form.CurrentEditStatus);
-            Assert.Contains("W02", Messages.Single());
+            Assert.Contains("W01", Messages[1]);
+            Assert.Contains("W02", Messages.Last());
         }
     }
 }

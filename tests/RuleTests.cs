@@ -177,11 +177,11 @@ namespace Torvoza.Tests
         [Fact]
         public void StockDifferenceListsShortAndUnstockedColoursOnly()
         {
-            DataTable stock = Table("Goods_No,ColorID,Long,S1", "A,01,,1", "A,02,,5");
+            DataTable stock = Table("Goods_No,ColorID,Long,S1", "A,01,,1", "A,02,,5", "A,04,,5");
             DataTable goods = Table("ID,Goods_No,Goods_Name,Size_Class", "g,A,a,01");
-            DataTable sizes = Table("ID,ColorID,Color,Long,Quantity,S1", "g,01,黑,,2,2", "g,01,黑,,2,2", "g,02,白,,1,1", "g,03,红,,1,1");
+            DataTable sizes = Table("ID,ColorID,Color,Long,Quantity,S1", "g,01,黑,,2,2", "g,01,黑,,2,2", "g,04,绿,,2,2", "g,02,白,,3,3", "g,03,红,,1,1", "g,02,白,,3,3", "g,04,绿,,2,2");
             DataTable lack = SetPackageForm.BillGetStockDifferentDataSet(stock, goods, sizes, 1, "ID").Tables[0];
-            Assert.Equal(new[] { "01", "03" }, lack.Rows.Cast<DataRow>().Select(r => r["ColorID"].ToString()));
+            Assert.Equal(new[] { "01", "02", "03" }, lack.Rows.Cast<DataRow>().Select(r => r["ColorID"].ToString()));
             Assert.Equal(4, lack.Rows[0]["当前数量$合计"]);
             Assert.Equal(-3, lack.Rows[0]["差异数$合计"]);
         }
