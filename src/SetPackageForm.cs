@@ -240,7 +240,7 @@ namespace Torvoza.Eip
                     }
                     Torvoza.Fgs.Agent.SetPackage.Post(billID, GlobalObject.UserID);
                     ShowData(billID);
-                    BusinessCommon.RecordOperateLogData((short)0, FileName, ModuleName, "审核", billID, "");
+                    BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "审核", billID, "");
                 }
             }
             else
@@ -421,7 +421,7 @@ namespace Torvoza.Eip
             }
             this.ShowData(txtSetPackageID.Text);
 
-            BusinessCommon.RecordOperateLogData((short)0, FileName, ModuleName, "保存", this.txtSetPackageID.Text.Trim(), "");
+            BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "保存", this.txtSetPackageID.Text.Trim(), "");
 
             Reset();
         }
@@ -429,17 +429,17 @@ namespace Torvoza.Eip
         private Dictionary<Regent.Common.AuthenticationType, String[]> BuildDictionary(DataTable selectedData = null)
         {
             Dictionary<Regent.Common.AuthenticationType, String[]> dictionary = new Dictionary<Regent.Common.AuthenticationType, String[]>();
-            String[] list1 = new String[2]{ this.selWarehouse_No.Value,
+            String[] warehouseNos = new String[2]{ this.selWarehouse_No.Value,
                                                 ""
                                           };
             // Checked list rows are checked against their own slips' warehouses.
             if (GenericCommon.IsHasRow(selectedData))
             {
-                list1 = new String[selectedData.Rows.Count];
-                for (int i = 0; i < list1.Length; i++) list1[i] = ConvertService.ConvertToString(selectedData.Rows[i]["仓库编号"]);
+                warehouseNos = new String[selectedData.Rows.Count];
+                for (int i = 0; i < warehouseNos.Length; i++) warehouseNos[i] = ConvertService.ConvertToString(selectedData.Rows[i]["仓库编号"]);
             }
 
-            dictionary.Add(Regent.Common.AuthenticationType.Warehouse, list1); //库存仓库            
+            dictionary.Add(Regent.Common.AuthenticationType.Warehouse, warehouseNos); //库存仓库            
 
             return dictionary;
         }
@@ -477,7 +477,7 @@ namespace Torvoza.Eip
 
                     // The log entry is written before the delete. It is recorded even if
                     // DeleteByID throws.
-                    BusinessCommon.RecordOperateLogData((short)0, FileName, ModuleName, "删除", billID, "");
+                    BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "删除", billID, "");
                     Torvoza.Fgs.Agent.SetPackage.DeleteByID(billID, GlobalObject.UserID);
                     BusinessCommon.DeleteListRow(reportControl1.GridView, "单号", billID);
 
@@ -508,7 +508,7 @@ namespace Torvoza.Eip
                             if (Generic.IsPosted(MAINTABLE, BILLID, billID.Trim()) == false)
                             {
                                 Torvoza.Fgs.Agent.SetPackage.DeleteByID(billID.Trim(), GlobalObject.UserID);
-                                BusinessCommon.RecordOperateLogData((short)0, FileName, ModuleName, "删除", billID.Trim(), "");
+                                BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "删除", billID.Trim(), "");
                                 BusinessCommon.DeleteListRow(reportControl1.GridView, "单号", billID);
                             }
                             formWaiting.SetProgressValue();
@@ -574,7 +574,7 @@ namespace Torvoza.Eip
             this.ShowOperatInfo();
 
             this.txtSetPackageID.Text = "新增状态";
-            BusinessCommon.RecordOperateLogData((short)0, FileName, ModuleName, "新增", this.txtSetPackageID.Text.Trim(), "");
+            BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "新增", this.txtSetPackageID.Text.Trim(), "");
         }
 
         /// <summary>
@@ -607,7 +607,7 @@ namespace Torvoza.Eip
             this.ShowOperatInfo();
             SetParentGoodsDetailColumnsEdit();
             SetChildGoodsDetailColumnsEdit();
-            BusinessCommon.RecordOperateLogData((short)0, FileName, ModuleName, "修改", this.txtSetPackageID.Text.Trim(), "");
+            BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "修改", this.txtSetPackageID.Text.Trim(), "");
         }
 
         private void SetParentGoodsDetailColumnsEdit()
@@ -862,7 +862,6 @@ namespace Torvoza.Eip
         /// </summary>
         public void OpenParentSizeDetailForm()
         {
-            DataTable dtOldValue = BusinessCommon.GetBillSizeDetailGridViewFilteredData(gvParentSizeDetail);
             BusinessControlComm businessControlComm = new BusinessControlComm();
             businessControlComm.isPaste = true;     //数量添加粘贴功能
             businessControlComm.OpenSizeDetailFormEvent +=
@@ -871,12 +870,10 @@ namespace Torvoza.Eip
             if (businessControlComm.OpenSizeDetailForm(gvParentGoods, gvParentSizeDetail, _DsMain.Tables["SetPackageParentDetail"], CurrentEditStatus, GOODSDETAILID))
             {
             }
-            DataTable dtNewValue = BusinessCommon.GetBillSizeDetailGridViewFilteredData(gvParentSizeDetail);
         }
 
         void businessControlComm_OpenParentSizeDetailFormEvent(object sender, CommonCustomerEventArgs e)
         {
-            string goodsNo = ConvertService.ConvertToString(gvParentGoods.GetFocusedRowCellValue("Goods_No"));
             ((SizeDetailForm)e.Value).IsWarehouse = true;       //库存
         }
         /// <summary>
@@ -884,7 +881,6 @@ namespace Torvoza.Eip
         /// </summary>
         public void OpenChildSizeDetailForm()
         {
-            DataTable dtOldValue = BusinessCommon.GetBillSizeDetailGridViewFilteredData(gvChildSizeDetail);
             BusinessControlComm businessControlComm = new BusinessControlComm();
             businessControlComm.isPaste = true;     //数量添加粘贴功能
             businessControlComm.OpenSizeDetailFormEvent +=
@@ -893,7 +889,6 @@ namespace Torvoza.Eip
             if (businessControlComm.OpenSizeDetailForm(gvChildGoods, gvChildSizeDetail, _DsMain.Tables["SetPackageChildDetail"], CurrentEditStatus, "SetPackageChildGoodsID"))
             {
             }
-            DataTable dtNewValue = BusinessCommon.GetBillSizeDetailGridViewFilteredData(gvChildSizeDetail);
         }
 
         void businessControlComm_OpenChildSizeDetailFormEvent(object sender, CommonCustomerEventArgs e)
@@ -904,8 +899,8 @@ namespace Torvoza.Eip
             if (CurrentEditStatus != FormBill.EditStatus.Browse)
             {
                 var table = Torvoza.Fgs.Agent.Stock.GetUsableStock(
-                    GlobalObject.UserID, "", (DataSet)null,
-                    goodsNo, (DataSet)null, "", "", "");
+                    GlobalObject.UserID, "", null,
+                    goodsNo, null, "", "", "");
                 ((SizeDetailForm)e.Value).UsableStockTable = table;
             }
         }
@@ -1122,9 +1117,6 @@ namespace Torvoza.Eip
                     gvParentGoods.HideEditor(); //隐藏掉不合理的编辑器。
                     return;
                 }
-                string preGoods_No = ConvertService.ConvertToString(dr["Goods_No"]);
-                string goods_no = ConvertService.ConvertToString(e.Value);
-
                 BusinessCommon businessCommon = new BusinessCommon();
                 businessCommon.BillGoodsNoValidatingEditorEvent += new EventHandler<CommonCustomerEventArgs>(businessCommon_BillGoodsNoValidatingEditorEvent);
                 if (!businessCommon.BillGoodsNoValidatingEditor(e, gvParentGoods, _DsMain.Tables[GOODDETAILTABLE], _DsMain.Tables["SetPackageParentDetail"],
@@ -1132,7 +1124,7 @@ namespace Torvoza.Eip
                 {
                     return;
                 }
-                goods_no = ConvertService.ConvertToString(e.Value);
+                string goods_no = ConvertService.ConvertToString(e.Value);
 
                 this.SetPrice(dr, goods_no);
             }
@@ -1221,7 +1213,7 @@ namespace Torvoza.Eip
                 DataTable table = _DsMain.Tables["SetPackageChildGoods"].Copy();
                 // The same component may not appear twice under one bundle. The same goods under a
                 // different bundle is allowed.
-                DataRow[] rows = table.Select("Goods_No='" + ConvertService.ConvertToString(tempGoodsNo) + "' and ParentGoods_No='" + ConvertService.ConvertToString(parentGoodsNo) + "'");
+                DataRow[] rows = table.Select("Goods_No='" + tempGoodsNo + "' and ParentGoods_No='" + parentGoodsNo + "'");
 
                 if (rows.Length != 0)
                 {
@@ -1463,12 +1455,12 @@ namespace Torvoza.Eip
                             reportControl1.GridView, reportControl1.GridView.Name);
 
             linkManager.Add(this.reportControl1.GridView, new LinkControlManager.LinkType[] { LinkControlManager.LinkType.Warehouse, LinkControlManager.LinkType.Supply }, legalColumnList);
-            foreach (string itemResult in legalColumnList)
+            foreach (string columnName in legalColumnList)
             {
                 DevExpress.XtraEditors.Repository.RepositoryItemHyperLinkEdit link = new DevExpress.XtraEditors.Repository.RepositoryItemHyperLinkEdit();
                 link.LinkColor = Color.Black;
-                reportControl1.GridView.Columns[itemResult].ShowButtonMode = ShowButtonModeEnum.ShowAlways;
-                reportControl1.GridView.Columns[itemResult].ColumnEdit = link;
+                reportControl1.GridView.Columns[columnName].ShowButtonMode = ShowButtonModeEnum.ShowAlways;
+                reportControl1.GridView.Columns[columnName].ColumnEdit = link;
             }
 
             BusinessCommon.BillFormatPurchasePriceDecimal(reportControl1.GridView, "", "", "采购额");   //报表字段样式处理
@@ -1606,13 +1598,12 @@ namespace Torvoza.Eip
 
             // Filters by the displayed goods number. Empty ParentGoods_No rows are always shown so
             // that blank entry rows stay visible.
-            gvChildGoods.ActiveFilterString = "ParentGoods_No='" + ConvertService.ConvertToString(goods_No) + "' or ParentGoods_No=''";
+            gvChildGoods.ActiveFilterString = "ParentGoods_No='" + goods_No + "' or ParentGoods_No=''";
         }
 
         public void BillInitStatusBar(ToolbarManager barManager, DevExpress.XtraBars.Bar barStatus)
         {
-            DevExpress.XtraBars.BarItem barItem = null;
-            barItem = barManager.InsertToolBarItem(barStatus, "操作员:", null, null, StatusbarItems.TextOperator); ;
+            DevExpress.XtraBars.BarItem barItem = barManager.InsertToolBarItem(barStatus, "操作员:", null, null, StatusbarItems.TextOperator);
             barItem.Border = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
             barItem = barManager.InsertToolBarItem(barStatus, "", null, null, StatusbarItems.StaticOperator);
             barItem.Border = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
@@ -1741,14 +1732,14 @@ namespace Torvoza.Eip
             {
                 string goodsNo = ConvertService.ConvertToString(e.Value);
                 DataRow dr = gvChildGoods.GetFocusedDataRow();
-                DataTable table1 = Torvoza.Fgs.Agent.Goods.Select(goodsNo, null, "Goods_No,Goods_Name");
-                if (table1 == null || table1.Rows.Count == 0)
+                DataTable goodsTable = Torvoza.Fgs.Agent.Goods.Select(goodsNo, null, "Goods_No,Goods_Name");
+                if (goodsTable == null || goodsTable.Rows.Count == 0)
                 {
                     BusinessCommon.ShowMessage("该货号不存在");
                     gvChildGoods.HideEditor();
                     return;
                 }
-                DataRow row = table1.Rows[0];
+                DataRow row = goodsTable.Rows[0];
                 dr["Goods_No"] = row["Goods_No"];
                 dr["Goods_Name"] = row["Goods_Name"];
             }
@@ -1793,7 +1784,7 @@ namespace Torvoza.Eip
             if (drt.Length != 0 && ConvertService.ConvertToInt(drt[0]["Quantity"]) > 0)
             {
                 drt[0]["UnitPrice"] = BusinessCommon.BillFormatPurchasePriceDecimal(
-                    ConvertService.ConvertToDecimal(money / ConvertService.ConvertToInt(drt[0]["Quantity"])));
+                    money / ConvertService.ConvertToInt(drt[0]["Quantity"]));
 
                 // With no tag price, the discount is only re-formatted, which avoids dividing by
                 // zero. Otherwise discount = UnitPrice / DpPrice, so 20 / 50 gives 0.4.
@@ -1816,13 +1807,9 @@ namespace Torvoza.Eip
         /// <param name="goodsNo"></param>
         private void SetPrice(DataRow drGoodsDetail, string goodsNo)
         {
-            Decimal price = 0;
-            Decimal discount = 0;
-            DataTable table = null;
-
             // The discount is derived from the fetched price. With no tag price the discount is
             // forced to 0.
-            price = GetPrice(goodsNo);
+            Decimal price = GetPrice(goodsNo);
 
             drGoodsDetail["UnitPrice"] = BusinessCommon.BillFormatPurchasePriceDecimal(price);
 
@@ -2111,10 +2098,10 @@ namespace Torvoza.Eip
                         table.Rows.Add(row);
                     }
                 }
-                #endregion
             }
             foreach (DataRow enoughRow in enoughRows) table.Rows.Remove(enoughRow);
             return ds;
+            #endregion
         }
         #endregion
     }
