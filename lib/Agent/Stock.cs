@@ -18,9 +18,9 @@ namespace Torvoza.Fgs.Agent
         }
 
         /// <summary>
-        /// 可用库存；仓库为空时汇总用户有权限的仓库
+        /// 可用库存；仓库为空时汇总用户有权限的仓库；unused 参数本程序不用
         /// </summary>
-        public static DataSet GetUsableStock(string userID, string warehouseNo, string x, DataSet goods, string y, string z)
+        public static DataSet GetUsableStock(string userID, string warehouseNo, string unused1, DataSet goods, string unused2, string unused3)
         {
             DataSet ds = new DataSet();
             ds.Tables.Add(Query(userID, warehouseNo, GoodsList(goods)));
@@ -28,9 +28,9 @@ namespace Torvoza.Fgs.Agent
         }
 
         /// <summary>
-        /// 单个货号的可用库存；仓库为空时汇总用户有权限的仓库
+        /// 单个货号的可用库存；仓库为空时汇总用户有权限的仓库；unused 参数本程序不用
         /// </summary>
-        public static DataTable GetUsableStock(string userID, string warehouseNo, DataSet a, string goodsNo, DataSet b, string c, string d, string e)
+        public static DataTable GetUsableStock(string userID, string warehouseNo, DataSet unused1, string goodsNo, DataSet unused2, string unused3, string unused4, string unused5)
         {
             List<string> goods = new List<string>();
             if (!string.IsNullOrWhiteSpace(goodsNo)) goods.Add(goodsNo.Trim());
